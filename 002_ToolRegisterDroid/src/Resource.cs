@@ -1,0 +1,25 @@
+namespace ToolRegister.Droid
+{
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.0.0.73")]
+    public partial class Resource
+    {
+       
+        public partial class Style
+        {
+            static Style()
+            {
+                // Runs once, before the first use of any Style member, so identifier values are
+                // refreshed before they are read.
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+
+            /// <summary>
+            /// Private constructor: Style is only a holder of identifiers and is never
+            /// instantiated.
+            /// </summary>
+            private Style()
+            {
+            }
+        }
+    }
+}
