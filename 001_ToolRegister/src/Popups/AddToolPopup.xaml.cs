@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ToolRegister.Popups
 {
-    [XamlFilePath("Popups\\AddToolPopup.xaml")]
     public partial class AddToolPopup : PopupPage
     {
         private Action<string> _action;

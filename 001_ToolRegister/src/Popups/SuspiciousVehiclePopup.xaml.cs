@@ -107,7 +107,7 @@ namespace ToolRegister.Popups
 
                     // The registration is escaped so its characters cannot change the query
                     // string.
-                    var uri = new Uri("https://uk1.ukvehicledata.co.uk/api/datapackage/VehicleData?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(vehicalRegistration.Text));
+                    var uri = new Uri(ServiceConfiguration.Constants.VehicleDataUrl + "api/datapackage/VehicleData?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(vehicalRegistration.Text));
                     try
                     {
 
@@ -196,7 +196,7 @@ namespace ToolRegister.Popups
         private async Task<Tuple<decimal, decimal>> LocationAPI()
         {
             box.IsVisible = true;
-            DependencyService.Get<IService.ILocation>().LocationPopup();
+            Xamarin.Forms.DependencyService.Get<IService.ILocation>().LocationPopup();
             var value = await CommanHelper.GetLocationService();
             box.IsVisible = false;
             return value;

@@ -9,7 +9,6 @@ using System.CodeDom.Compiler;
 
 namespace ToolRegister.Popups
 {
-    [XamlFilePath("Popups\\TransferOwnershipPopup.xaml")]
     public partial class TransferOwnershipPopup : Rg.Plugins.Popup.Pages.PopupPage
     {
         /// <summary>

@@ -25,6 +25,7 @@ namespace ToolRegister.ServiceConfiguration
         { 
             get
             {
+                if (FromEnvironment("API_URL") is string url) return url;
                 if (ForTest)
                 {
                     return "https://apitest.backend.example/";
@@ -40,6 +41,7 @@ namespace ToolRegister.ServiceConfiguration
         {
             get
             {
+                if (FromEnvironment("WEB_URL") is string url) return url;
                 if(ForTest)
                 {
                     return "https://uat.backend.example/";
@@ -51,6 +53,16 @@ namespace ToolRegister.ServiceConfiguration
                 }
             }
         }
+
+        public static string VehicleDataUrl => FromEnvironment("VEHICLE_DATA_URL") ?? "https://uk1.ukvehicledata.co.uk/";
+
+        // API_URL, WEB_URL and VEHICLE_DATA_URL, when set, name the hosts to use instead.
+        static string FromEnvironment(string name)
+        {
+            string url = System.Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(url) ? null : url.TrimEnd('/') + "/";
+        }
+
         public string CheckLogin => "api/common/CheckLogin";
 
         #endregion

@@ -5,7 +5,6 @@ using Acr.UserDialogs;
 using Xamarin.Essentials;
 using ToolRegister.Resources;
 using ToolRegister.ServiceConfiguration;
-using ToolRegister.Common;
 using ToolRegister.Model;
 using System.Net.Http;
 using Plugin.FirebasePushNotification;

@@ -426,7 +426,7 @@ namespace ToolRegister.ViewModels
                                 IsValidationVisible = true;
                             }
                         }
-                        else if (OldPassword != Preferences.Get("PassWord", ""))
+                        else if (OldPassword != Settings.Password)
                         {
                             OldErrorText = AppResources.Currentpasswordisnotvalid;
                             IsOldValidationVisible = true;

@@ -6,7 +6,6 @@ using Prism.Services;
 using Prism.Services.Dialogs;
 using System;
 using ToolRegister.Helpers;
-using ToolRegister.ModelValidation;
 using ToolRegister.Resources;
 
 namespace ToolRegister.ViewModels

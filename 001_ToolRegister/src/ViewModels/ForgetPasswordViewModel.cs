@@ -7,7 +7,6 @@ using Prism.Services;
 using Prism.Services.Dialogs;
 using System;
 using ToolRegister.Helpers;
-using ToolRegister.ModelValidation;
 using ToolRegister.Resources;
 using ToolRegister.ServiceConfiguration;
 using Xamarin.Forms;

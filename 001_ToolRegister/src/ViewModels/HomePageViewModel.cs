@@ -399,7 +399,7 @@ namespace ToolRegister.ViewModels
                 UserDialogs.Instance.ShowLoading(null);
                 HttpClient client = new HttpClient();
                 client.MaxResponseContentBufferSize = 256000;
-                Uri uri = new Uri("https://uk1.ukvehicledata.co.uk/api/datapackage/VehicleTaxData?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(RegistrationNumber ?? ""));
+                Uri uri = new Uri(Constants.VehicleDataUrl + "api/datapackage/VehicleTaxData?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(RegistrationNumber ?? ""));
                 var ResponseByTask = await client.GetAsync(uri);
                 UserDialogs.Instance.HideLoading();
                 if (ResponseByTask.IsSuccessStatusCode)
@@ -428,7 +428,7 @@ namespace ToolRegister.ViewModels
                 }
 
                 UserDialogs.Instance.ShowLoading(null);
-                Uri uri2 = new Uri("https://uk1.ukvehicledata.co.uk/api/datapackage/VdiCheckFull?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(RegistrationNumber ?? ""));
+                Uri uri2 = new Uri(Constants.VehicleDataUrl + "api/datapackage/VdiCheckFull?v=2&api_nullitems=1&auth_apikey=YOUR_API_KEY&user_tag=&key_VRM=" + Uri.EscapeDataString(RegistrationNumber ?? ""));
                 var ResponseByTask2 = await client.GetAsync(uri2);
                 UserDialogs.Instance.HideLoading();
                 if (ResponseByTask2.IsSuccessStatusCode)

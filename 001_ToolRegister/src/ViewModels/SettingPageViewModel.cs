@@ -2,7 +2,6 @@ using System;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Prism.Commands;
-using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using ToolRegister.Popups;
 using Acr.UserDialogs;

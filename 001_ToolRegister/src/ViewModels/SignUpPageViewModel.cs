@@ -8,7 +8,7 @@ using Prism.Navigation;
 using Prism.Services;
 using Prism.Services.Dialogs;
 using Rg.Plugins.Popup.Services;
-using ToolRegister.Helpers.Common;
+using static ToolRegister.Helpers.Common;
 using ToolRegister.Model;
 using ToolRegister.Popups;
 using ToolRegister.Resources;

@@ -13,7 +13,6 @@ using ToolRegister.Model;
 using ToolRegister.Popups;
 using ToolRegister.Resources;
 using ToolRegister.ServiceConfiguration;
-using ToolRegister.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

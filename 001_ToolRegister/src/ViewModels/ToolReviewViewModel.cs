@@ -277,7 +277,7 @@ toolsModel = new ToolsModel();
                     toolsModeltapped.OwnerUserID = Settings.UserID;
                     toolsModeltapped.TypeName = "ToolUser";
                     toolsModeltapped.CreatedBy = Settings.UserID;
-                    ToolAssetsImageInput input = await ApiCall.SaveToolAssetsImageAPi(toolsModeltapped);
+                    var input = await ApiCall.SaveToolAssetsImageAPi(toolsModeltapped);
                     // ErrorCode 0 is the only success value. On success the app navigates to the
                     // root and leaves this page. Any other code hides the loader and shows a retry
                     // alert, so the user stays here with the data unchanged.
@@ -296,7 +296,7 @@ toolsModel = new ToolsModel();
                     toolsModel.OwnerUserID = Settings.UserID;
                     toolsModel.TypeName = "ToolUser";
                     toolsModel.CreatedBy = Settings.UserID;
-                    ToolAssetsImageInput input = await ApiCall.SaveToolAssetsImageAPi(toolsModel);
+                    var input = await ApiCall.SaveToolAssetsImageAPi(toolsModel);
                     if (input.ErrorCode == 0)
                     {
                         await PageNavigation.GoBackToRootAsync();
@@ -314,7 +314,7 @@ toolsModel = new ToolsModel();
                 toolsModel.TypeName = "ToolUser";
                 toolsModel.CreatedBy = Settings.UserID;
 
-                ToolAssetsImageInput input = await ApiCall.SaveToolAssetsImageAPi(toolsModel);
+                var input = await ApiCall.SaveToolAssetsImageAPi(toolsModel);
                 if (input.ErrorCode == 0)
                 {
                     await PageNavigation.GoBackToRootAsync();

@@ -15,11 +15,8 @@ using System.Collections.ObjectModel;
 using Xamarin.Essentials;
 using System.Linq;
 using ToolRegister.Helpers;
-using uWatch.Model.Common;
 using ToolRegister.Resources;
-using ToolRegister.Model.Lookup;
 using ToolRegister.Views;
-using ToolRegister.Converter;
 
 namespace ToolRegister.ViewModels
 {
@@ -611,11 +608,11 @@ namespace ToolRegister.ViewModels
 
         /// <summary>
         /// The absolute URI replaces the whole navigation stack with dashboard, navigation page and
-        /// this page.
+        /// the messages page, which opens the pending message.
         /// </summary>
         public async void PushToMessage()
         {
-            await PageNavigation.NavigateAsync("/DashBoardPage/NavigationPage/ToolsAndEquipment");
+            await PageNavigation.NavigateAsync("/DashBoardPage/NavigationPage/Messages");
         }
         /// <summary>
         /// A null list keeps the current ImageList. Otherwise the collection is replaced, not

@@ -2,7 +2,6 @@ using Prism.Services;
 using Prism.Navigation;
 using Prism.Commands;
 using ToolRegister.Model;
-using ToolRegister.Services;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using ToolRegister.Resources;

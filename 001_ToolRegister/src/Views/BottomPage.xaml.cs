@@ -1,8 +1,4 @@
-using FFImageLoading.Transformations;
-using ToolRegister.Models;
 using ToolRegister.CustomControls;
-using ToolRegister.ModelView_;
-using ToolRegister.TabbedPageBase;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Color = Xamarin.Forms.Color;
 using Image = Xamarin.Forms.Image;

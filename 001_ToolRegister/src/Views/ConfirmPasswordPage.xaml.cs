@@ -7,7 +7,6 @@ using ToolRegister.Helpers;
 using Plugin.Multilingual;
 using ZXing.Common;
 using Acr.UserDialogs;
-using ToolRegister.Services;
 using Microsoft.AppCenter.Analytics;
 using Plugin.Media.Abstractions;
 

@@ -1,6 +1,5 @@
 using FFImageLoading.Forms;
 using System;
-using ToolRegister.Entities.PageEntity;
 using ToolRegister.ServiceConfiguration;
 using ToolRegister.ViewModels;
 using Xamarin.Forms;

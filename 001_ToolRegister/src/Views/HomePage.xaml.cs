@@ -2,18 +2,13 @@ using Acr.UserDialogs;
 using System;
 using System.Net.Http;
 using System.Net.NetworkInformation;
-using ToolRegister.Models;
 using ToolRegister.ServiceConfiguration;
-using ToolRegister.Services;
-using ToolRegister.Utility;
 using ToolRegister.ViewModels;
-using ToolRegister.ViewModels.Popups;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace ToolRegister.Views
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\HomePage.xaml")]
     public partial class HomePage : ContentPage
     {
         WebServiceManager webServiceManager;

@@ -1,15 +1,11 @@
 using System;
 using Plugin.InAppBilling;
-using ToolRegister.SyncLogic;
 using Prism.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ToolRegister.Resources;
-using ToolRegister.Entities;
 using ToolRegister.Helpers;
-using Plugin.Settings.Abstractions;
-using Plugin.Settings;
 using Prism.Navigation;
 using ToolRegister.ViewModels;
 

@@ -1,6 +1,4 @@
 using Acr.UserDialogs;
-using ToolRegister.API;
-using ToolRegister.Models;
 using Prism.Mvvm;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -27,11 +25,5 @@ namespace ToolRegister.Views
         /// No QueryProperty maps this one, so navigation never sets it.
         /// </summary>
         public string LoginPassword { get; set; }
-
-        public Messages()
-        {
-            // Builds the XAML tree; named controls stay null until this runs.
-            InitializeComponent();
-        }
     }
 }

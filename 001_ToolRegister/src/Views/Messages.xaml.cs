@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using ToolRegister.Services;
 using ToolRegister.ViewModels;
 using FFImageLoading.Forms;
 using ToolRegister.Model;
@@ -74,6 +73,16 @@ namespace ToolRegister.Views
             }
         }
 
+
+        private async void Inbox_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            await (BindingContext as MessagesViewModel).ExecuteItemTappedInbox(e.Item as InMailModel);
+        }
+
+        private void Sent_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            (BindingContext as MessagesViewModel).ItemTappedSent.Execute();
+        }
 
         protected async override void OnAppearing()
         {

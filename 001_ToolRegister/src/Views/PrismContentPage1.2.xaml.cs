@@ -1,7 +1,6 @@
 using Prism.Mvvm;
 using Prism.Services;
 using Rg.Plugins.Popup.Services;
-using ToolRegister.PopUp;
 using ToolRegister.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -11,6 +10,11 @@ namespace ToolRegister.Views
 {
     public partial class PrismContentPage1 : ContentPage
     {
+        ScrollView scrollView;
+        EntryWithoutUnderLine birthdate, phoneEntry;
+        Label pinLabel;
+        Button submitButton;
+
         /// <summary>
         /// Builds the form in code; the fields phoneEntry, birthdate, pinLabel, submitButton must
         /// exist before registration.

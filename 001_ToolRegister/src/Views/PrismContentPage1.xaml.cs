@@ -49,7 +49,7 @@ namespace ToolRegister.Views
                     else if (newValue.Contains("-"))
                     {
                         Model.IsDOB = true;
-                        Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                        Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
                     }
                     else if (newValue.Length == 8)
                     {
@@ -61,7 +61,7 @@ namespace ToolRegister.Views
                         if (Convert.ToInt32(month) > 12)
                         {
                             Model.IsDOB = true;
-                            Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                            Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
                         }
                         else
                         {
@@ -82,7 +82,7 @@ namespace ToolRegister.Views
                             else
                             {
                                 Model.IsDOB = true;
-                                Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                                Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
                                 // Returning here stops the past-date check from replacing the
                                 // incorrect-date message.
                                 return;
@@ -97,7 +97,7 @@ namespace ToolRegister.Views
                             else
                             {
                                 Model.IsDOB = true;
-                                Model.DOBMessage = Resources.AppResources.PleaseEnterPastDate;
+                                Model.DOBMessage = ToolRegister.Resources.AppResources.PleaseEnterPastDate;
                             }
                            
                         }
@@ -105,20 +105,20 @@ namespace ToolRegister.Views
                     else
                     {
                         Model.IsDOB = true;
-                        Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                        Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
                     }
                 }
                 else
                 {
                     Model.IsDOB = true;
-                    Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                    Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
                 }
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
                 Model.IsDOB = true;
-                Model.DOBMessage = Resources.AppResources.DateOfBirthIsIncorrect;
+                Model.DOBMessage = ToolRegister.Resources.AppResources.DateOfBirthIsIncorrect;
             }
             
         }

@@ -14,6 +14,7 @@ namespace ToolRegister.Views
         public SubscriptionPage()
         {
             InitializeComponent();
+            countryCollection.ItemTemplate = CreateCountryItemTemplate();
         }
 
         protected override void OnAppearing()

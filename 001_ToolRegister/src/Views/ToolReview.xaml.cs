@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using MMRP = Plugin.Multilingual.MultilingualResourcesPlugin;
 using ZXing;
 
 namespace ToolRegister.Views

@@ -1,0 +1,7 @@
+namespace ToolRegister.Model
+{
+    public class CSelectItem
+    {
+        public string Text { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Prism's ViewModelLocator: the AutowireViewModel attached property that gives a view its registered view model.
+using Xamarin.Forms;
+
+namespace Prism.Mvvm
+{
+    public static class ViewModelLocator
+    {
+        public static readonly BindableProperty AutowireViewModelProperty =
+            BindableProperty.CreateAttached("AutowireViewModel", typeof(bool?), typeof(ViewModelLocator), null, propertyChanged: OnAutowireViewModelChanged);
+
+        public static bool? GetAutowireViewModel(BindableObject bindable)
+        {
+            return (bool?)bindable.GetValue(AutowireViewModelProperty);
+        }
+
+        public static void SetAutowireViewModel(BindableObject bindable, bool? value)
+        {
+            bindable.SetValue(AutowireViewModelProperty, value);
+        }
+
+        private static void OnAutowireViewModelChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if ((bool?)newValue == true)
+                ViewModelLocationProvider.AutoWireViewModelChanged(bindable);
+        }
+    }
+}
