@@ -39,7 +39,7 @@ namespace ToolRegister.Host
         public int Operations => Volatile.Read(ref operations);
 
         /// <summary>HTTP requests the app has sent and not had answered yet.</summary>
-        public int Requests => Volatile.Read(ref requests);
+        public int Requests => Math.Max(0, Volatile.Read(ref requests));
 
         /// <summary>True while the app waits on the user (an alert or action sheet is open).</summary>
         public Func<bool> WaitingForUser { get; set; } = () => false;
@@ -199,8 +199,9 @@ namespace ToolRegister.Host
                     if (now - settledSince >= TimeSpan.FromMilliseconds(30))
                         return true;
                 }
-                else if (Requests == 0 && now - lastWork >= quietLimit && (!timerSoon || now - lastWork >= quietLimit + quietLimit))
+                else if (Requests == 0 && now - lastWork >= quietLimit)
                 {
+                    // waiting on something that is not coming soon (a repeating timer, a task that never ends)
                     return true;
                 }
                 signal.WaitOne(NextWait(TimeSpan.FromMilliseconds(10)));

@@ -13,6 +13,7 @@ using Acr.UserDialogs;
 using Plugin.FirebasePushNotification;
 using Plugin.Media;
 using Prism.Ioc;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -43,6 +44,11 @@ namespace ToolRegister.Host
         {
             HeadlessPlatform.Init();
             HeadlessPlatform.Loop.UnhandledException = Report;
+            // a new start has nothing left open from an earlier run in this process
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.PopAllAsync(false);
+            UserDialogs.Instance.HideLoading();
+            requestsSeen = DeviceRequests.All.Count;
             Preferences.Set("Androidserial", Serial());
             Xamarin.Forms.DependencyService.Register<IService.ILocation, LocationService>();
             try
@@ -105,6 +111,8 @@ namespace ToolRegister.Host
                 case "menu":
                     if (Screen?.Flyout == null)
                         throw new InvalidOperationException("this page has no menu");
+                    if (Blocked())
+                        return;
                     Screen.Flyout.IsPresented = true;
                     return;
                 case "photo":
@@ -197,6 +205,12 @@ namespace ToolRegister.Host
                 var main = App?.MainPage;
                 if (main == null)
                     return;
+                // an open menu drawer closes first
+                if (Screen?.Flyout != null && Screen.Flyout.IsPresented)
+                {
+                    Screen.Flyout.IsPresented = false;
+                    return;
+                }
                 var modals = main.Navigation.ModalStack;
                 if (modals.Count > 0)
                 {
@@ -320,7 +334,13 @@ namespace ToolRegister.Host
             if (navigating.Cancel)
                 return;
             var result = WebNavigationResult.Success;
-            if (Uri.TryCreate(address, UriKind.Absolute, out var uri) && (uri.Scheme == "http" || uri.Scheme == "https"))
+            Screen.WebStatus.AddOrUpdate(view, "loading");
+            if (Uri.TryCreate(address, UriKind.Absolute, out var uri) && (uri.Scheme == "http" || uri.Scheme == "https") && !OnThisMachine(uri))
+            {
+                // only this machine's servers are reachable from the host
+                result = WebNavigationResult.Failure;
+            }
+            else if (uri != null && (uri.Scheme == "http" || uri.Scheme == "https"))
             {
                 try
                 {
@@ -336,7 +356,18 @@ namespace ToolRegister.Host
                     result = WebNavigationResult.Failure;
                 }
             }
+            Screen.WebStatus.AddOrUpdate(view, result == WebNavigationResult.Success ? "loaded" : "not loaded: " + result.ToString().ToLowerInvariant() + (OnThisMachine(uri) ? "" : ", outside this machine"));
             view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, address, result));
+        }
+
+        // Loopback, or a server that API_URL, WEB_URL or VEHICLE_DATA_URL names.
+        static bool OnThisMachine(Uri uri)
+        {
+            if (uri == null || uri.IsLoopback)
+                return true;
+            return new[] { "API_URL", "WEB_URL", "VEHICLE_DATA_URL" }
+                .Select(Environment.GetEnvironmentVariable)
+                .Any(setting => Uri.TryCreate(setting, UriKind.Absolute, out var named) && string.Equals(named.Host, uri.Host, StringComparison.OrdinalIgnoreCase));
         }
 
         string Print(Screen screen)

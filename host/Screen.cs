@@ -56,6 +56,9 @@ namespace ToolRegister.Host
 
         public override string ToString() => Text;
 
+        /// <summary>How each web view's last page load went, as the host's web view load set it.</summary>
+        internal static readonly ConditionalWeakTable<WebView, string> WebStatus = new ConditionalWeakTable<WebView, string>();
+
         static readonly ConditionalWeakTable<ItemsView, RealizedItems> realized = new ConditionalWeakTable<ItemsView, RealizedItems>();
 
         /// <summary>Reads what the phone shows for this app.</summary>
@@ -79,13 +82,13 @@ namespace ToolRegister.Host
                 {
                     if (screen.Flyout != null && !screen.Flyout.IsPresented)
                         text.AppendLine("   (menu available: menu)");
-                    reader.ReadPage(page);
+                    reader.ReadPage(page, false);
                 }
                 else
                 {
                     text.AppendLine("   (covered by a popup)");
                     text.AppendLine("-- popup " + PageName(screen.Popup) + (popups.Count > 1 ? " (" + popups.Count + " open)" : "") + " --");
-                    reader.ReadPage(screen.Popup);
+                    reader.ReadPage(screen.Popup, true);
                 }
             }
             screen.Text = text.ToString();
@@ -211,9 +214,9 @@ namespace ToolRegister.Host
                 return item;
             }
 
-            public void ReadPage(Page page)
+            public void ReadPage(Page page, bool popup)
             {
-                foreach (var holder in screen.Shown.Where(p => p != page).Append(page).Distinct())
+                foreach (var holder in popup ? new[] { page } : screen.Shown.Where(p => p != page).Append(page).Distinct())
                 {
                     foreach (var tool in holder.ToolbarItems)
                     {
@@ -222,7 +225,8 @@ namespace ToolRegister.Host
                             () => ((IMenuItemController)t).Activate());
                     }
                 }
-                if (page.Parent is TabbedPage tabs)
+                var tabs = popup ? null : screen.Shown.OfType<TabbedPage>().LastOrDefault();
+                if (tabs != null)
                 {
                     foreach (var child in tabs.Children)
                     {
@@ -295,7 +299,7 @@ namespace ToolRegister.Host
                         return;
                     case WebView web:
                         screen.WebViews.Add(web);
-                        Add(web, "web " + Quote(WebAddress(web)), depth, owner);
+                        Add(web, "web " + Quote(WebAddress(web)) + (WebStatus.TryGetValue(web, out var status) ? " (" + status + ")" : ""), depth, owner);
                         return;
                     case Image image:
                         if (tapped != null)
@@ -317,7 +321,25 @@ namespace ToolRegister.Host
                     inner = Add(element, (source != null ? "image " + Quote(ImageName(source)) : "tap area " + Quote(Summary(element))) + disabled, depth++, owner, tapped);
                 }
                 foreach (var child in Children(element))
-                    Read(child, depth, inner);
+                {
+                    if (tapped != null)
+                        ReadInside(child, depth, inner);
+                    else
+                        Read(child, depth, inner);
+                }
+            }
+
+            // Reads an item's or tap area's inside; plain texts are dropped again, the item's line already shows them.
+            void ReadInside(Element element, int depth, ScreenItem owner)
+            {
+                var count = screen.Items.Count;
+                var length = text.Length;
+                Read(element, depth, owner);
+                if (screen.Items.Skip(count).All(i => i.Tap == null && i.Type == null))
+                {
+                    screen.Items.RemoveRange(count, screen.Items.Count - count);
+                    text.Length = length;
+                }
             }
 
             void ReadLabel(Label label, int depth, ScreenItem owner, Action tapped)
@@ -381,7 +403,7 @@ namespace ToolRegister.Host
                     case ViewCell viewCell:
                         var item = Add(cell, (tap == null ? "group " : "item ") + Quote(Summary(viewCell.View)) + selected + disabled, depth, owner, onTap);
                         if (viewCell.View != null)
-                            Read(viewCell.View, depth + 1, item);
+                            ReadInside(viewCell.View, depth + 1, item);
                         break;
                     case SwitchCell switchCell:
                         Add(cell, "switch " + Quote(switchCell.Text) + (switchCell.On ? " on" : " off") + disabled, depth, owner, () => switchCell.On = !switchCell.On);
@@ -446,7 +468,7 @@ namespace ToolRegister.Host
                         marks += " (current)";
                     var item = Add(view ?? (Element)items, "item " + Quote(view == null ? data?.ToString() : Summary(view)) + marks, depth, owner, tap);
                     if (view != null)
-                        Read(view, depth + 1, tap != null ? item : owner);
+                        ReadInside(view, depth + 1, tap != null ? item : owner);
                 }
             }
 

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Backend;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using ToolRegister.Host;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ToolRegister.Tests
+{
+    /// <summary>
+    /// The backend stand-in on a free loopback port, started once; the app is pointed at it (and at a
+    /// preferences folder of its own) before any of its code reads the settings.
+    /// </summary>
+    public static class TestServer
+    {
+        static readonly Lazy<(WebApplication App, string Url)> server = new Lazy<(WebApplication, string)>(() =>
+        {
+            var app = BackendServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            app.StartAsync().GetAwaiter().GetResult();
+            var url = app.Urls.First().TrimEnd('/') + "/";
+            Environment.SetEnvironmentVariable("API_URL", url);
+            Environment.SetEnvironmentVariable("WEB_URL", url);
+            Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", url);
+            Environment.SetEnvironmentVariable("APP_DATA", Path.Combine(Path.GetTempPath(), "toolregister-tests-" + Guid.NewGuid().ToString("N")));
+            return (app, url);
+        });
+
+        public static string Url => server.Value.Url;
+        public static Store Store => server.Value.App.Services.GetRequiredService<Store>();
+    }
+
+    /// <summary>Base of the tests: starts the app through the host's Phone, as a user starts it.</summary>
+    public abstract class AppTest
+    {
+        static int accounts;
+        protected Phone Phone { get; private set; }
+
+        protected AppTest()
+        {
+            _ = TestServer.Url;
+        }
+
+        /// <summary>Starts the app; a non-zero userId is what a phone that logged in before has stored.</summary>
+        protected string Start(int userId = 0, string language = "")
+        {
+            Preferences.Set("UserID", userId);
+            Preferences.Set("CountryCode", language);
+            Preferences.Set("Country", language == "cy" ? "Welsh" : "English");
+            Preferences.Set("ChangePassWord", "");
+            Phone = new Phone();
+            return Phone.Start();
+        }
+
+        protected string Do(string command) => Phone.Execute(command);
+        protected string Settle() => Phone.Settle();
+        protected Page CurrentPage => Phone.Screen.Page;
+        protected Page CurrentPopup => Phone.Screen.Popup;
+        protected T ViewModel<T>() where T : class => (CurrentPopup?.BindingContext as T) ?? CurrentPage?.BindingContext as T;
+        protected string Screen => Phone.Screen.Text;
+        protected static Store Store => TestServer.Store;
+
+        /// <summary>Taps the first element whose text contains the given words.</summary>
+        protected string Tap(string text)
+        {
+            var item = Phone.Screen.Items.FirstOrDefault(i => i.Text.Contains(text));
+            Assert.True(item != null, $"no \"{text}\" on the screen:\n{Screen}");
+            return Do("tap " + item.Number);
+        }
+
+        /// <summary>Types into the first entry whose text (placeholder) contains the given words.</summary>
+        protected string Type(string entry, string text)
+        {
+            var item = Phone.Screen.Items.FirstOrDefault(i => i.Type != null && i.Text.Contains(entry));
+            Assert.True(item != null, $"no entry \"{entry}\" on the screen:\n{Screen}");
+            return Do($"type {item.Number} {text}");
+        }
+
+        protected string Answer(string button) => Do("answer " + button);
+
+        /// <summary>An account whose first password has been changed, made through the backend's sign-up.</summary>
+        protected (string UserName, string Password) NewAccount()
+        {
+            var n = System.Threading.Interlocked.Increment(ref accounts);
+            var user = new User
+            {
+                UserName = "tester" + n, Password = "Secret#" + n, FName = "Test", LName = "User" + n,
+                Email = $"tester{n}@example.com", MobileNumber = "07700900" + n.ToString("000"),
+                PostCode = "AB1 2CD", CountryId = 1, IsPasswordChanged = true,
+            };
+            lock (Store.Gate)
+            {
+                user.Id = Store.NextId();
+                Store.Users.Add(user);
+            }
+            return (user.UserName, user.Password);
+        }
+
+        /// <summary>Logs in on the login page as a user does and waits for the home page.</summary>
+        protected string LogIn((string UserName, string Password) account)
+        {
+            Start();
+            Type("Username", account.UserName);
+            Type("Password", account.Password);
+            return Tap("Login");
+        }
+    }
+}
