@@ -21,7 +21,7 @@ namespace ToolRegister.Views {
         public VideoPage()
         {
             InitializeComponent();
-            Webview.Source = "https://uat.dornetor.co.uk/dornetor/home/HowToVideoToolRegister";
+            Webview.Source = ServiceConfiguration.Constants.ImageUrl + "dornetor/home/HowToVideoToolRegister";
         }
         protected override async void OnAppearing()
         {
