@@ -437,7 +437,12 @@ namespace ToolRegister.Host
                 if (source.Count == 0)
                 {
                     if (items.EmptyView is View emptyView)
+                    {
+                        // the platform's items view makes its empty view a child, so it binds to the page's data
+                        if (emptyView.Parent == null)
+                            items.AddLogicalChild(emptyView);
                         Read(emptyView, depth, owner);
+                    }
                     else if (items.EmptyView != null)
                         Add(items, "label " + Quote(items.EmptyView.ToString()), depth, owner);
                     return;

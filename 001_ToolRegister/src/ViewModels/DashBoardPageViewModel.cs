@@ -97,7 +97,11 @@ namespace ToolRegister.ViewModels
         {
             if (SelectedMenuItem == null)
                 return;
-            await PageNavigation.NavigateAsync("/DashBoardPage/NavigationPage/" + SelectedMenuItem.PageName);
+            // Dodgy Gear loads its list only when opened with a parameter, as the home page's button does.
+            var parameters = new NavigationParameters();
+            if (SelectedMenuItem.PageName == "DodgyGear")
+                parameters.Add("number", 1);
+            await PageNavigation.NavigateAsync("/DashBoardPage/NavigationPage/" + SelectedMenuItem.PageName, parameters);
         });
 
         /// <summary>

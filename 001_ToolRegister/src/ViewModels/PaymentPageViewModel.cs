@@ -245,7 +245,7 @@ namespace ToolRegister.ViewModels
                     finally
                     {
                         await CrossInAppBilling.Current.DisconnectAsync();
-
+                        Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                     }
 
                 }

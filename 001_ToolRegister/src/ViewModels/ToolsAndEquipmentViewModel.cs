@@ -344,10 +344,10 @@ namespace ToolRegister.ViewModels
                     {
                         if (res1.Data != null)
                         {
-                            // The list is replaced first, then PushToMessage rebuilds the
-                            // navigation stack to this page.
+                            // The list is replaced first, then the navigation stack is
+                            // rebuilt to this page.
                             ImageList = res1.Data;
-                            PushToMessage();
+                            await PageNavigation.NavigateAsync("/DashBoardPage/NavigationPage/ToolsAndEquipment");
                         }
                     }
                     else

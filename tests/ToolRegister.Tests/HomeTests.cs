@@ -1,0 +1,462 @@
+using System;
+using System.IO;
+using System.Linq;
+using Backend;
+using ToolRegister.Popups;
+using ToolRegister.Views;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace ToolRegister.Tests
+{
+    public class HomeTests : AppTest
+    {
+        // ---- home dashboard ----------------------------------------------------------------
+
+        [Fact]
+        public void HomeShowsUnreadCountVersionAndCopyright()
+        {
+            var me = NewAccount();
+            var other = UserOf(NewAccount());
+            MailTo(me, other, 2, "First", "one");
+            MailTo(me, other, 2, "Second", "two");
+            var screen = Home(me);
+            Assert.IsType<HomePage>(CurrentPage);
+            Shows("label \"2\"", screen);
+            Shows("The Tool Register V. " + AppInfo.Version + "." + AppInfo.BuildString, screen);
+            Shows("Copyright © " + DateTime.Now.ToString("yy"), screen);
+            Shows("button \"Logout\"", screen);
+        }
+
+        [Theory]
+        [InlineData("Tools and equipment", typeof(ToolsAndEquipment))]
+        [InlineData("Referral", typeof(ReferralPage))]
+        [InlineData("Dodgy Gear", typeof(DodgyGear))]
+        [InlineData("Messages", typeof(Messages))]
+        [InlineData("My account", typeof(SettingPage))]
+        [InlineData("How to use", typeof(VideoPage))]
+        public void HomeButtonsOpenTheirPages(string button, Type page)
+        {
+            Home(NewAccount());
+            Tap(button);
+            Assert.IsType(page, CurrentPage);
+        }
+
+        [Theory]
+        [InlineData("Home", typeof(HomePage))]
+        [InlineData("Tools and equipment", typeof(ToolsAndEquipment))]
+        [InlineData("Dodgy Gear", typeof(DodgyGear))]
+        [InlineData("Messages", typeof(Messages))]
+        [InlineData("Account and settings", typeof(SettingPage))]
+        [InlineData("Send feedback", typeof(FeedbackPage))]
+        [InlineData("Referral", typeof(ReferralPage))]
+        [InlineData("How to use", typeof(VideoPage))]
+        public void MenuRowsOpenTheirPages(string row, Type page)
+        {
+            Home(NewAccount());
+            Tap("Messages");
+            var menu = Do("menu");
+            Shows("Test User", menu);
+            Tap(row);
+            Assert.IsType(page, CurrentPage);
+            Hides("Menu (", Screen);
+        }
+
+        [Fact]
+        public void ChoosingWelshOnHomeReloadsHomeInWelsh()
+        {
+            Home(NewAccount());
+            Tap("English");
+            Assert.IsType<ChangeLanguage>(CurrentPopup);
+            Tap("Welsh");
+            Assert.IsType<HomePage>(CurrentPage);
+            Assert.Null(CurrentPopup);
+            Assert.Equal("cy", Preferences.Get("CountryCode", ""));
+            Shows("link \"Welsh\"", Screen);
+            Hides("button \"Messages\"", Screen);
+        }
+
+        [Fact]
+        public void SignOutEndsTheSessionAndShowsTheLoginPage()
+        {
+            var me = NewAccount();
+            var user = UserOf(me);
+            Home(me);
+            lock (Store.Gate)
+                Assert.True(Store.Sessions.ContainsValue(user.Id));
+            Tap("Logout");
+            Assert.IsType<MainPage>(CurrentPage);
+            Assert.Equal(0, Preferences.Get("UserID", -1));
+            lock (Store.Gate)
+            {
+                Assert.False(Store.Sessions.ContainsValue(user.Id));
+                Assert.DoesNotContain(Store.Devices, d => d.UserId == user.Id);
+            }
+        }
+
+        // ---- suspicious vehicle ------------------------------------------------------------
+
+        [Fact]
+        public void ReportingAnUnidentifiedPlateChecksItAndSavesTheReport()
+        {
+            var me = NewAccount();
+            var user = UserOf(me);
+            StartVehicleReport(me);
+            Assert.IsType<NewConfirmPopup>(CurrentPopup);
+            Shows("Unable to identify registration number.", Screen);
+            Tap("check box");
+            Tap("Continue");
+            Assert.IsType<SuspiciousVehiclePopup>(CurrentPopup);
+            Type("registration", "xy19zzz");
+            Type("notes", "Parked by the gate");
+            Tap("Continue");
+            Assert.IsType<SuspiciousContinuePopup>(CurrentPopup);
+            var dvla = Tap("Continue");
+            Assert.IsType<DVLAPopup>(CurrentPopup);
+            Shows("XY19ZZZ", dvla);
+            Assert.Equal(2, dvla.Split('\n').Count(l => l.Contains("label \"YES\"")));
+            Shows("Notes - Parked by the gate", dvla);
+            Shows("alert \"Success\": \"This vehicle has been successfully recorded.\"", Tap("Confirm"));
+            Assert.Null(CurrentPopup);
+            var report = VehicleReports(user).Last();
+            Assert.Equal("XY19ZZZ", Field(report, "Registration"));
+            Assert.Equal("Parked by the gate", Field(report, "Notes"));
+            Assert.Equal((true, true, true), ((bool)Field(report, "Stolen"), (bool)Field(report, "TaxExpired"), (bool)Field(report, "IsManualIdentify")));
+            Assert.Equal((51.5m, -0.1m), ((decimal)Field(report, "Latitude"), (decimal)Field(report, "Longitude")));
+            Assert.NotNull(Field(report, "Image"));
+        }
+
+        [Fact]
+        public void VehicleEntryRulesKeepTheReportOpen()
+        {
+            var me = NewAccount();
+            StartVehicleReport(me);
+            // the location must be recorded before the plate can be typed
+            Shows("Please record this vehicle's location", Tap("Continue"));
+            Answer("OK");
+            Assert.IsType<NewConfirmPopup>(CurrentPopup);
+            Tap("check box");
+            Tap("Continue");
+            // neither plate nor notes
+            var empty = Tap("Continue");
+            Shows("Please fill in notes", empty);
+            Assert.IsType<SuspiciousVehiclePopup>(CurrentPopup);
+            // a plate with a space is flagged while typing
+            Shows("No spaces allowed in registration number", Type("registration", "ab12 cde"));
+            // a plate the vehicle data does not know
+            Type("registration", "zz99zzz");
+            Type("notes", "Blue van");
+            var unknown = Tap("Continue");
+            Assert.IsType<AlertPop_Up>(CurrentPopup);
+            Shows("Vehicale number is incorrect. Please change it and try again.", unknown);
+            Tap("OK");
+            Assert.IsType<SuspiciousVehiclePopup>(CurrentPopup);
+            Assert.Empty(VehicleReports(UserOf(me)));
+        }
+
+        [Fact]
+        public void SavingNotesWithoutAPlateShowsTheServersAnswer()
+        {
+            var me = NewAccount();
+            StartVehicleReport(me);
+            Tap("check box");
+            Tap("Continue");
+            Type("notes", "No plate on it");
+            Tap("Continue");
+            Assert.IsType<VehicleConfirmPopup>(CurrentPopup);
+            Tap("Yes");
+            Assert.IsType<SuspiciousContinuePopup>(CurrentPopup);
+            Tap("Save");
+            Assert.IsType<SVehicleSavePopup>(CurrentPopup);
+            Shows("Notes : No plate on it", Screen);
+            Shows("alert \"Alert\": \"Please enter the registration number.\"", Tap("Confirm"));
+            Assert.Empty(VehicleReports(UserOf(me)));
+        }
+
+        // ---- messages ----------------------------------------------------------------------
+
+        [Fact]
+        public void InboxListsMessagesAndOpeningOneMarksItRead()
+        {
+            var me = NewAccount();
+            var other = UserOf(NewAccount());
+            var title = "Stolen drill " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var mail = MailTo(me, other, 4, title, "A drill was stolen");
+            mail.ImageGuid = Store.SaveImage(new byte[] { 1, 2, 3 });
+            mail.Latitude = 52.25m;
+            mail.Longitude = -1.5m;
+            Home(me);
+            var list = Tap("Messages");
+            Shows("item \"" + title + " | ", list);
+            var open = Tap(title);
+            Shows("label \"A drill was stolen\"", open);
+            Shows("label \"" + other.FullName + "\"", open);
+            Shows("deviceassetsthumbnail_" + mail.ImageGuid, open);
+            lock (Store.Gate)
+                Assert.Contains(UserOf(me).Id, mail.ReadBy);
+            Shows("Map: 52.25, -1.5", Tap("View location"));
+            Tap("Back");
+            Hides("A drill was stolen", Screen);
+        }
+
+        [Fact]
+        public void MessagesCanBeDeletedFromInboxAndSent()
+        {
+            var me = NewAccount();
+            var other = UserOf(NewAccount());
+            var received = MailTo(me, other, 2, "Hello there", "Plain body");
+            var sent = MailFrom(me, other, "My question", "Sent body");
+            Home(me);
+            Tap("Messages");
+            Tap("Hello there");
+            Hides("Hello there", Tap("Delete"));
+            var sentList = Tap("Sent");
+            Shows("item \"My question | ", sentList);
+            Shows("label \"Sent body\"", Tap("My question"));
+            Hides("My question", Tap("Delete"));
+            lock (Store.Gate)
+            {
+                Assert.Contains(UserOf(me).Id, received.DeletedBy);
+                Assert.True(sent.DeletedBySender);
+            }
+            Tap("Message to support");
+            Assert.IsType<MessageSupportPage>(CurrentPage);
+        }
+
+        [Fact]
+        public void FinderMessageShowsTheFinderAndDialsThem()
+        {
+            var owner = NewAccount();
+            var finder = NewAccount();
+            var tool = Reported(UserOf(owner), "Makita", "DHP482", "SN-1", 2);
+            Home(finder);
+            OpenItem(tool.ImageGuid);
+            ContactOwner("Sam Finder", "07700900555", "At the market");
+            Home(owner);
+            Tap("Messages");
+            var open = Tap("Someone has seen your tool");
+            Shows("label \"Sam Finder\"", open);
+            Shows("link \"07700900555\"", open);
+            Shows("label \"At the market\"", open);
+            Shows("deviceassetsthumbnail_" + tool.ImageGuid, open);
+            Shows("PhoneDialer: 07700900555", Tap("07700900555"));
+        }
+
+        // ---- Dodgy Gear --------------------------------------------------------------------
+
+        [Fact]
+        public void DodgyGearListsOtherUsersLostAndStolenTools()
+        {
+            var other = UserOf(NewAccount());
+            var stolen = Reported(other, "Makita", "DHP482", "SN-2", 2);
+            var lost = Reported(other, "Bosch", "GSR18", "BB-2", 1);
+            Home(NewAccount());
+            var screen = Tap("Dodgy Gear");
+            Shows("deviceassetsthumbnail_" + stolen.ImageGuid, screen);
+            Shows("deviceassetsthumbnail_" + lost.ImageGuid, screen);
+            Shows("label \"Stolen\"", screen);
+            Shows("label \"Lost\"", screen);
+            Shows("Date " + DateTime.Now.ToString("MMM dd, yyyy"), screen);
+        }
+
+        [Fact]
+        public void DodgyGearSearchesByKeyword()
+        {
+            var other = UserOf(NewAccount());
+            var word = "Zq" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var match = Reported(other, word, "GSR18", "BB-3", 1);
+            var rest = Reported(other, "Makita", "DHP482", "SN-3", 2);
+            Home(NewAccount());
+            Tap("Dodgy Gear");
+            Tap("Search");
+            Type("Search here", word.ToLowerInvariant());
+            var found = Tap("searchIcon");
+            Shows(match.ImageGuid, found);
+            Hides(rest.ImageGuid, found);
+            Type("Search here", "nothing-like-this");
+            var none = Tap("searchIcon");
+            Hides("item ", none);
+            Shows("No results", none);
+            var back = Tap("Cancel");
+            Shows(match.ImageGuid, back);
+            Shows(rest.ImageGuid, back);
+        }
+
+        [Fact]
+        public void DodgyGearSearchesByScannedCode()
+        {
+            var other = UserOf(NewAccount());
+            var serial = "SC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var match = Reported(other, "Hilti", "TE30", serial, 2);
+            var rest = Reported(other, "Makita", "DHP482", "SN-4", 2);
+            Home(NewAccount());
+            Tap("Dodgy Gear");
+            Tap("Search");
+            Tap("tap area");
+            Assert.Equal("ZXingScannerPage", CurrentPage.GetType().Name);
+            var found = Do("scan " + serial);
+            Assert.IsType<DodgyGear>(CurrentPage);
+            Shows(match.ImageGuid, found);
+            Hides(rest.ImageGuid, found);
+        }
+
+        [Fact]
+        public void OpeningAnItemShowsItsDetails()
+        {
+            var tool = Reported(UserOf(NewAccount()), "Festool", "TS55", "FT-5", 2);
+            Home(NewAccount());
+            var details = OpenItem(tool.ImageGuid);
+            Assert.IsType<LostDetailsPage>(CurrentPage);
+            Shows("entry (Maker) \"Festool\"", details);
+            Shows("entry (Model) \"TS55\"", details);
+            Shows("entry (Serial) \"FT-5\"", details);
+            Shows("entry (Tool type) \"Drill\"", details);
+            Shows("deviceassetsthumbnail_" + tool.ImageGuid, details);
+        }
+
+        [Fact]
+        public void ContactingTheOwnerSendsThemAMessage()
+        {
+            var owner = UserOf(NewAccount());
+            var finder = NewAccount();
+            var tool = Reported(owner, "DeWalt", "DCD796", "DW-6", 2);
+            Home(finder);
+            OpenItem(tool.ImageGuid);
+            Do("location 53.4 -2.2");
+            ContactOwner("Pat", "07700900666", "Seen it");
+            Assert.IsType<DodgyGear>(CurrentPage);
+            lock (Store.Gate)
+            {
+                var contact = Store.Contacts.Single(c => c.ToolId == tool.Id);
+                Assert.Equal(("Pat", "07700900666", "Seen it", 53.4m, -2.2m), (contact.Name, contact.MobileNumber, contact.Note, contact.Latitude, contact.Longitude));
+                Assert.Contains(Store.Mails, m => m.ToIds.Contains(owner.Id) && m.TypeID == 1 && m.PrimaryID == contact.Id);
+            }
+        }
+
+        [Fact]
+        public void ContactOwnerRulesAndServerRefusal()
+        {
+            var tool = Reported(UserOf(NewAccount()), "Ryobi", "R18", "RY-7", 2);
+            Home(NewAccount());
+            OpenItem(tool.ImageGuid);
+            Tap("Contact owner");
+            Type("Name", "Pat");
+            Type("Mobile", "07 70");
+            Shows("alert \"Alert\": \"Please enter a correct mobile number\"", Tap("Send"));
+            Answer("OK");
+            Type("Name", "");
+            Type("Mobile", "07700900777");
+            Shows("alert \"Alert\": \"All fields are mandatory.\"", Tap("Send"));
+            Answer("OK");
+            Assert.IsType<ContactOwner>(CurrentPopup);
+            // the owner got the tool back meanwhile
+            lock (Store.Gate)
+                tool.ReportTypeId = 3;
+            Type("Name", "Pat");
+            var refused = Tap("Send");
+            Shows("alert \"Error\": \"This tool is no longer reported lost or stolen.\"", refused);
+            Answer("OK");
+            Assert.IsType<LostDetailsPage>(CurrentPage);
+            lock (Store.Gate)
+                Assert.DoesNotContain(Store.Contacts, c => c.ToolId == tool.Id);
+        }
+
+        // ---- helpers -----------------------------------------------------------------------
+
+        static User UserOf((string UserName, string Password) account)
+        {
+            lock (Store.Gate)
+                return Store.Users.First(u => u.UserName == account.UserName);
+        }
+
+        /// <summary>Logs in on a phone that has shown its welcome alert before: the home dashboard.</summary>
+        string Home((string UserName, string Password) account)
+        {
+            Preferences.Set("MessagePopup", true);
+            LogIn(account);
+            Assert.IsType<HomePage>(CurrentPage);
+            return Screen;
+        }
+
+        static Mail MailTo((string UserName, string Password) to, User from, int type, string title, string body)
+        {
+            lock (Store.Gate)
+            {
+                var mail = new Mail { Id = Store.NextId(), FromId = from.Id, ToIds = { UserOf(to).Id }, TypeID = type, Title = title, Body = body, Sent = DateTime.Now };
+                Store.Mails.Add(mail);
+                return mail;
+            }
+        }
+
+        static Mail MailFrom((string UserName, string Password) from, User to, string title, string body)
+        {
+            lock (Store.Gate)
+            {
+                var mail = new Mail { Id = Store.NextId(), FromId = UserOf(from).Id, ToIds = { to.Id }, TypeID = 2, Title = title, Body = body, Sent = DateTime.Now };
+                Store.Mails.Add(mail);
+                return mail;
+            }
+        }
+
+        /// <summary>A tool of the owner's, reported lost (1) or stolen (2), with a picture.</summary>
+        static Tool Reported(User owner, string maker, string model, string serial, int type)
+        {
+            lock (Store.Gate)
+            {
+                var tool = new Tool
+                {
+                    Id = Store.NextId(), OwnerId = owner.Id, Maker = maker, ModelNumber = model, SerialNumber = serial, Keyword = "Drill",
+                    ReportTypeId = type, ReportDate = DateTime.Now, Created = DateTime.Now, ImageGuid = Store.SaveImage(new byte[] { 7, 7, 7 }),
+                };
+                Store.Tools.Add(tool);
+                return tool;
+            }
+        }
+
+        /// <summary>Opens Dodgy Gear from home and taps the tool's picture.</summary>
+        string OpenItem(string imageGuid)
+        {
+            Tap("Dodgy Gear");
+            return Tap("deviceassetsthumbnail_" + imageGuid);
+        }
+
+        /// <summary>Fills the contact-owner popup with the location shared and sends it.</summary>
+        void ContactOwner(string name, string mobile, string note)
+        {
+            Tap("Contact owner");
+            Type("Name", name);
+            Type("Mobile", mobile);
+            Type("Note", note);
+            Tap("check box");
+            var sent = Tap("Send");
+            Shows("alert \"Thank you\"", sent);
+            Answer("OK");
+        }
+
+        /// <summary>From home: vehicle picture taken, phone at a known place, past the first popup.</summary>
+        void StartVehicleReport((string UserName, string Password) account)
+        {
+            Preferences.Set("VehiclePopup", true);
+            Home(account);
+            var photo = Path.Combine(Path.GetTempPath(), "thome-vehicle.jpg");
+            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            Do("photo " + photo);
+            Do("location 51.5 -0.1");
+            Tap("Suspicious vehicle");
+            Assert.IsType<DontShowAgainPopup>(CurrentPopup);
+            Tap("Continue");
+        }
+
+        static object[] VehicleReports(User user)
+        {
+            lock (Store.Gate)
+                return Store.VehicleReports.Where(r => (int)Field(r, "UserId") == user.Id).ToArray();
+        }
+
+        static void Shows(string text, string screen) => Assert.True(screen.Contains(text), $"no \"{text}\" on the screen:\n{screen}");
+
+        static void Hides(string text, string screen) => Assert.False(screen.Contains(text), $"\"{text}\" still on the screen:\n{screen}");
+
+        static object Field(object record, string name) => record.GetType().GetProperty(name).GetValue(record);
+    }
+}
