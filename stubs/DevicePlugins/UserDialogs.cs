@@ -49,7 +49,7 @@ namespace Acr.UserDialogs
 
         public Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
         {
-            return OnMainThread(page => page.DisplayAlert(title, message, okText ?? "OK").ContinueWith(t => true));
+            return OnMainThread(page => page.DisplayAlert(title, message, okText ?? "OK").ContinueWith(t => true, TaskContinuationOptions.ExecuteSynchronously));
         }
 
         public Task<bool> ConfirmAsync(string message, string title = null, string okText = null, string cancelText = null, CancellationToken? cancelToken = null)
