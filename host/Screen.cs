@@ -276,23 +276,6 @@ namespace ToolRegister.Host
                     case CheckBox check:
                         Add(check, (check.IsChecked ? "[x]" : "[ ]") + " check box" + disabled, depth, owner, () => { if (check.IsEnabled) check.IsChecked = !check.IsChecked; });
                         return;
-                    case Switch toggle:
-                        Add(toggle, "switch " + (toggle.IsToggled ? "on" : "off") + disabled, depth, owner, () => { if (toggle.IsEnabled) toggle.IsToggled = !toggle.IsToggled; });
-                        return;
-                    case RadioButton radio:
-                        Add(radio, (radio.IsChecked ? "(o)" : "( )") + " radio " + Quote(radio.Content?.ToString()) + disabled, depth, owner, () => { if (radio.IsEnabled) radio.IsChecked = true; });
-                        return;
-                    case Picker picker:
-                        Add(picker, "picker " + Placeholder(picker.Title) + Quote(picker.SelectedItem == null ? "" : picker.ItemDisplayBinding == null ? picker.SelectedItem.ToString() : picker.Items.ElementAtOrDefault(picker.SelectedIndex))
-                            + " of [" + string.Join(", ", picker.Items.Select(Show)) + "]" + disabled, depth, owner, tapped, s => Choose(picker, s));
-                        return;
-                    case DatePicker date:
-                        Add(date, "date " + Quote(date.Date.ToString(string.IsNullOrEmpty(date.Format) ? "d" : date.Format, CultureInfo.CurrentCulture)) + disabled, depth, owner, tapped,
-                            s => date.Date = DateTime.Parse(s, CultureInfo.CurrentCulture));
-                        return;
-                    case TimePicker time:
-                        Add(time, "time " + Quote(time.Time.ToString()) + disabled, depth, owner, tapped, s => time.Time = TimeSpan.Parse(s, CultureInfo.InvariantCulture));
-                        return;
                     case ActivityIndicator busy:
                         if (busy.IsRunning)
                             Add(busy, "(busy)", depth, owner);
@@ -405,23 +388,9 @@ namespace ToolRegister.Host
                         if (viewCell.View != null)
                             ReadInside(viewCell.View, depth + 1, item);
                         break;
-                    case SwitchCell switchCell:
-                        Add(cell, "switch " + Quote(switchCell.Text) + (switchCell.On ? " on" : " off") + disabled, depth, owner, () => switchCell.On = !switchCell.On);
-                        break;
-                    case EntryCell entryCell:
-                        Add(cell, "entry " + Placeholder(entryCell.Label) + Quote(entryCell.Text) + disabled, depth, owner, onTap, s => entryCell.Text = s);
-                        break;
-                    case TextCell textCell:
-                        Add(cell, (tap == null ? "group " : "item ") + Quote(textCell.Text + (string.IsNullOrEmpty(textCell.Detail) ? "" : " | " + textCell.Detail)) + selected + disabled, depth, owner, onTap);
-                        break;
                     default:
                         Add(cell, "item " + Quote(cell.BindingContext?.ToString()) + selected + disabled, depth, owner, onTap);
                         break;
-                }
-                foreach (var action in cell.ContextActions)
-                {
-                    var a = action;
-                    Add(a, "action " + Quote(a.Text), depth + 1, null, () => ((IMenuItemController)a).Activate());
                 }
             }
 
@@ -594,16 +563,6 @@ namespace ToolRegister.Host
             if (input is SearchBar search)
                 ((ISearchBarController)search).OnSearchButtonPressed();
             controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
-        }
-
-        static void Choose(Picker picker, string value)
-        {
-            if (!picker.IsEnabled)
-                throw new InvalidOperationException("it is disabled");
-            var index = picker.Items.ToList().FindIndex(i => string.Equals(i, value, StringComparison.OrdinalIgnoreCase));
-            if (index < 0)
-                throw new InvalidOperationException("no choice " + Quote(value));
-            picker.SelectedIndex = index;
         }
     }
 }

@@ -231,12 +231,7 @@ namespace ToolRegister.Tests
             var me = NewAccount();
             var buyer = UserOf(NewAccount());
             var tool = Seed(me, "Bosch");
-            OpenTools(me);
-            OpenTool(tool);
-            Tap("Report");
-            Tap("Sold");
-            Tap("Transfer ownership");
-            Type("Name", "Bob");
+            OpenTransfer(me, tool);
             Type("Email", "abc");
             var popup = Tap("Confirm");
             Assert.Contains("Please enter Email", popup);
@@ -254,12 +249,7 @@ namespace ToolRegister.Tests
         {
             var me = NewAccount();
             var tool = Seed(me, "Bosch");
-            OpenTools(me);
-            OpenTool(tool);
-            Tap("Report");
-            Tap("Sold");
-            Tap("Transfer ownership");
-            Type("Name", "Bob");
+            OpenTransfer(me, tool);
             Type("Email", "nobody@example.com");
             var alert = Tap("Confirm");
             Assert.Contains("\"No account uses this e-mail address. Ask the new owner to register first.\"", alert);
@@ -413,6 +403,16 @@ namespace ToolRegister.Tests
 
         /// <summary>Taps the tool's picture in the list.</summary>
         string OpenTool(Tool tool) => Tap(tool.ImageGuid);
+
+        void OpenTransfer((string UserName, string Password) me, Tool tool)
+        {
+            OpenTools(me);
+            OpenTool(tool);
+            Tap("Report");
+            Tap("Sold");
+            Tap("Transfer ownership");
+            Type("Name", "Bob");
+        }
 
         /// <summary>Ticks the tool's check box in the list.</summary>
         string Tick(Tool tool)
