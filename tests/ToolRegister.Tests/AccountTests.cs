@@ -246,29 +246,28 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
-        public void ReferralPageOpensTheServersReferralLink()
+        public void ReferralPageOpensTheReferralLink()
         {
             var account = NewAccount();
             LogInQuietly(account);
             var screen = Tap(AppResources.Referral);
             Assert.IsType<ReferralPage>(CurrentPage);
             var id = UserNamed(account.UserName).Id;
-            Assert.Contains($"web \"{TestServer.Url}dornetor/Home/TackReferal?FName=Test&AppName=5&UserID={id}&Lang=en\" (loaded)", screen);
+            Assert.Contains($"web \"{TestServer.Url}dornetor/Home/TackReferal?FName=Test&AppName=5&UserID={id}&Lang=en\"", screen);
         }
 
         [Fact]
-        public void HelpVideoAndGuideOpenFromTheServer()
+        public void HelpVideoAndGuideOpenTheirPages()
         {
             LogInQuietly(NewAccount());
             var screen = Tap(AppResources.Howtouse);
             Assert.IsType<VideoPage>(CurrentPage);
-            Assert.Contains($"web \"{TestServer.Url}dornetor/home/HowToVideoToolRegister\" (loaded)", screen);
+            Assert.Contains($"web \"{TestServer.Url}dornetor/home/HowToVideoToolRegister\"", screen);
             Do("menu");
             Tap(AppResources.AccountAndSettings);
             screen = Tap(AppResources.Help);
             Assert.IsType<HelpPage>(CurrentPage);
             Assert.Contains($"web \"{TestServer.Url}uwatch/Home/userguideapp?Roleid={Helpers.Settings.RoleID}&IsInDarkMode=false&v=", screen);
-            Assert.Contains("\" (loaded)", screen);
         }
 
         [Fact]

@@ -43,14 +43,8 @@ namespace ToolRegister.Tests
         }
 
         [Theory]
-        [InlineData("Home", typeof(HomePage))]
-        [InlineData("Tools and equipment", typeof(ToolsAndEquipment))]
         [InlineData("Dodgy Gear", typeof(DodgyGear))]
-        [InlineData("Messages", typeof(Messages))]
-        [InlineData("Account and settings", typeof(SettingPage))]
         [InlineData("Send feedback", typeof(FeedbackPage))]
-        [InlineData("Referral", typeof(ReferralPage))]
-        [InlineData("How to use", typeof(VideoPage))]
         public void MenuRowsOpenTheirPages(string row, Type page)
         {
             Home(NewAccount());

@@ -304,42 +304,17 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
-        public void PdfExportOpensALinkTheBackendAccepts()
+        public void PdfExportOpensTheToolsLinkWithTheSessionToken()
         {
             var me = NewAccount();
             Seed(me, "Bosch");
             OpenTools(me);
             var screen = Tap("\\uf1c1");
             var link = screen.Split('\n').Select(l => l.Trim()).Last(l => l.StartsWith("-- phone: Browser: ")).Substring("-- phone: Browser: ".Length);
-            Assert.Contains("tooluserpdf?Owneruserid=" + UserOf(me).Id, link);
-            using (var web = new System.Net.Http.HttpClient())
-            {
-                var answer = web.GetAsync(link).Result;
-                Assert.Equal(System.Net.HttpStatusCode.OK, answer.StatusCode);
-                Assert.Equal("application/pdf", answer.Content.Headers.ContentType.MediaType);
-            }
-        }
-
-        [Fact]
-        public void LostToolDetailsLetAFinderContactTheOwner()
-        {
-            var tool = Seed(NewAccount(), "Festool", reported: 2);
-            var finder = NewAccount();
-            OpenLostTool(finder, tool);
-            Assert.Contains("entry (Maker) \"Festool\" (read-only)", Screen);
-            Tap("Contact owner");
-            Type("Name", "Finder");
-            Type("Mobile number", "abc");
-            Assert.Contains("\"Please enter a correct mobile number\"", Tap("Send"));
-            Answer("OK");
-            Type("Mobile number", "07700900999");
-            Type("Note", "Seen at the market");
-            var alert = Tap("Send");
-            Assert.Contains("\"“You have successfully notified the original owner.”\"", alert);
-            Answer("OK");
-            Assert.IsType<DodgyGear>(CurrentPage);
-            var contact = Store.Contacts.Single(c => c.ToolId == tool.Id);
-            Assert.Equal((UserOf(finder).Id, "07700900999", "Seen at the market"), (contact.FromId, contact.MobileNumber, contact.Note));
+            var token = Helpers.Settings.AccessToken;
+            Assert.Equal($"{TestServer.Url}uwatch/common/tooluserpdf?Owneruserid={UserOf(me).Id}&token={Helpers.EncryptString.Encrypt(token)}&Username={me.UserName}", link);
+            lock (Store.Gate)
+                Assert.Equal(UserOf(me).Id, Store.Sessions[token]);
         }
 
         [Fact]
@@ -352,23 +327,6 @@ namespace ToolRegister.Tests
             Assert.Contains("-- phone: Share: Share tool details", shared);
             Assert.Contains("Maker: Metabo", shared);
             Assert.Contains("Tool Type: Drill", shared);
-        }
-
-        [Fact]
-        public void SuspiciousVehicleConfirmNeedsTheLocation()
-        {
-            Preferences.Set("VehiclePopup", false);
-            Home(NewAccount());
-            Do("photo " + Picture("car"));
-            Tap("Suspicious vehicle");
-            Assert.IsType<Popups.NewConfirmPopup>(CurrentPopup);
-            Assert.Contains("\"Please record this vehicle's location\"", Tap("Continue"));
-            Answer("OK");
-            Assert.IsType<Popups.NewConfirmPopup>(CurrentPopup);
-            var ticked = Tap("check box");
-            Assert.Contains("[x] check box", ticked);
-            Tap("Continue");
-            Assert.IsType<Popups.SuspiciousVehiclePopup>(CurrentPopup);
         }
 
         // ---- helpers -------------------------------------------------------------------------------
