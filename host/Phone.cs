@@ -144,6 +144,9 @@ namespace ToolRegister.Host
                 case "token":
                     CrossFirebasePushNotification.Current.RaiseTokenRefresh(rest);
                     return;
+                case "scroll":
+                    Scroll();
+                    return;
                 default:
                     throw new InvalidOperationException("unknown command; commands: tap N, type N TEXT, answer TEXT, back, menu, photo PATH, location LAT LON, scan TEXT, notify KEY=VALUE..., opened KEY=VALUE..., token TEXT, show, quit");
             }
@@ -221,6 +224,29 @@ namespace ToolRegister.Host
                 if (!main.SendBackButtonPressed())
                     messages.Add("(the app closes: the phone shows its home screen)");
             });
+        }
+
+        // The user scrolls the lists on the screen to their end: rows come into view one by one, as on the phone.
+        void Scroll()
+        {
+            if (Screen == null || Screen.Lists.Count == 0)
+                throw new InvalidOperationException("no list on the screen");
+            if (Blocked())
+                return;
+            foreach (var view in Screen.Lists)
+            {
+                if (view is ListView list)
+                {
+                    foreach (var cell in list.TemplatedItems.ToList())
+                        ((IListViewController)list).SendCellAppearing(cell);
+                }
+                else if (view is ItemsView items)
+                {
+                    var count = items.ItemsSource?.Cast<object>().Count() ?? 0;
+                    for (var i = 0; i < count; i++)
+                        items.SendScrolled(new ItemsViewScrolledEventArgs { LastVisibleItemIndex = i });
+                }
+            }
         }
 
         static IDictionary<string, object> Pairs(string text)

@@ -48,6 +48,9 @@ namespace ToolRegister.Host
 
         public List<WebView> WebViews { get; } = new List<WebView>();
 
+        /// <summary>The lists (list views and items views) shown, for the host's scrolling.</summary>
+        public List<View> Lists { get; } = new List<View>();
+
         public FlyoutPage Flyout { get; internal set; }
 
         public string Text { get; internal set; }
@@ -345,6 +348,7 @@ namespace ToolRegister.Host
             void ReadList(ListView list, int depth, ScreenItem owner)
             {
                 var controller = (IListViewController)list;
+                screen.Lists.Add(list);
                 if (controller.HeaderElement != null)
                     Read(controller.HeaderElement, depth, owner);
                 ITemplatedItemsList<Cell> cells = list.TemplatedItems;
@@ -397,6 +401,7 @@ namespace ToolRegister.Host
             void ReadItems(ItemsView items, int depth, ScreenItem owner)
             {
                 var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+                screen.Lists.Add(items);
                 var cache = realized.GetOrCreateValue(items);
                 if (!ReferenceEquals(cache.Source, items.ItemsSource))
                 {

@@ -224,6 +224,20 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
+        public void ScrollingSentLoadsTheRestOnce()
+        {
+            var me = NewAccount();
+            var other = UserOf(NewAccount());
+            for (var i = 1; i <= 25; i++)
+                MailFrom(me, other, "Note " + i.ToString("00"), "Body");
+            Home(me);
+            Tap("Messages");
+            Assert.Equal(20, Rows(Tap("Sent"), "item \"Note ").Length);
+            var rows = Rows(Do("scroll"), "item \"Note ");
+            Assert.Equal((25, 25), (rows.Length, rows.Distinct().Count()));
+        }
+
+        [Fact]
         public void FinderMessageShowsTheFinderAndDialsThem()
         {
             var owner = NewAccount();
@@ -257,6 +271,21 @@ namespace ToolRegister.Tests
             Shows("label \"Stolen\"", screen);
             Shows("label \"Lost\"", screen);
             Shows("Date " + DateTime.Now.ToString("MMM dd, yyyy"), screen);
+        }
+
+        [Fact]
+        public void ScrollingDodgyGearLoadsTheRestOnce()
+        {
+            var other = UserOf(NewAccount());
+            for (var i = 0; i < 105; i++)
+                Reported(other, "Makita", "DHP482", "LM-" + i, 2);
+            Home(NewAccount());
+            Assert.Equal(100, Rows(Tap("Dodgy Gear"), "deviceassetsthumbnail_").Length);
+            var rows = Rows(Do("scroll"), "deviceassetsthumbnail_");
+            int reported;
+            lock (Store.Gate)
+                reported = Store.Tools.Count(t => t.IsReported);
+            Assert.Equal((reported, reported), (rows.Length, rows.Distinct().Count()));
         }
 
         [Fact]
@@ -452,6 +481,9 @@ namespace ToolRegister.Tests
             lock (Store.Gate)
                 return Store.VehicleReports.Where(r => (int)Field(r, "UserId") == user.Id).ToArray();
         }
+
+        /// <summary>The screen's lines holding the marker, from the marker on (without their numbers).</summary>
+        static string[] Rows(string screen, string marker) => screen.Split('\n').Where(l => l.Contains(marker)).Select(l => l.Substring(l.IndexOf(marker))).ToArray();
 
         static void Shows(string text, string screen) => Assert.True(screen.Contains(text), $"no \"{text}\" on the screen:\n{screen}");
 

@@ -251,7 +251,7 @@ namespace ToolRegister.ViewModels
         public int PageIndex { get; set; }
         /// <summary>
         /// Increments PageIndex before requesting, so the first call after navigation asks for page
-        /// 1 at 10 records per page.
+        /// 1 at 100 records per page.
         /// </summary>
         public async void LoadMore()
         {
@@ -260,11 +260,8 @@ namespace ToolRegister.ViewModels
                 UserDialogs.Instance.ShowLoading(null, null);
                 // Short delay so the loading overlay can appear before the calls start.
                 await System.Threading.Tasks.Task.Delay(100);
-                var js = new LostStolenItemModel { PostCode = "", Keyword = "", PageIndex = ++PageIndex, RecordPerPage = 10 };
-                // The result of this call is discarded; the items appended come from the search
-                // call below.
-                await ApiCall.GetLostListApi(js).ConfigureAwait(false);
-                var Lostresult = await ApiCall.GetSearchResult(SearchTerm, 0, true).ConfigureAwait(false);
+                var js = new LostStolenItemModel { PostCode = "", Keyword = "", PageIndex = ++PageIndex, RecordPerPage = 100 };
+                var Lostresult = await ApiCall.GetLostListApi(js).ConfigureAwait(false);
                 if (Lostresult.ErrorCode == 0)
                 {
                     // Items are added on the main thread because the awaits above continue off it
@@ -336,8 +333,8 @@ namespace ToolRegister.ViewModels
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
                         UserDialogs.Instance.ShowLoading(null, null);
-                        // Page 0 with 100 records, whereas LoadMore requests 10 per page starting
-                        // from page 1.
+                        // Page 0 with 100 records; LoadMore requests 100 per page starting from
+                        // page 1.
                         var model = new LostStolenItemModel { PostCode = "", Keyword = "", PageIndex = PageIndex, RecordPerPage = 100 };
                         var Lostresult = await ApiCall.GetLostListApi(model).ConfigureAwait(false);
                         if (Lostresult.ErrorCode == 0)

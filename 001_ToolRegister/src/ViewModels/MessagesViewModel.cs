@@ -330,7 +330,7 @@ namespace ToolRegister.ViewModels
                 {
                     UserID = Settings.UserID,
                     PageIndex = ++PageNumberSent,
-                    RecordPerPage = 10,
+                    RecordPerPage = 20,
                     type = MessageType.SENT,
                 };
 
@@ -353,7 +353,7 @@ namespace ToolRegister.ViewModels
         }
         public int PageNumberInbox { get; set; }
         /// <summary>
-        /// Inbox version of OutboxLoadMore, with the same pre-increment and 10-record page size.
+        /// Inbox version of OutboxLoadMore, with the same pre-increment and 20-record page size.
         /// PageNumberInbox is reset to 0 by Calldata and ExecuteInboxCommand.
         /// </summary>
         public async void InboxLoadMore()
@@ -365,7 +365,7 @@ namespace ToolRegister.ViewModels
                 {
                     UserID = Settings.UserID,
                     PageIndex = ++PageNumberInbox,
-                    RecordPerPage = 10,
+                    RecordPerPage = 20,
                     type = MessageType.INBOX,
                 };
                 var InBoxListDataset = await ApiCall.GetInboxOutBoxmessageList(request);
