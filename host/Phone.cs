@@ -129,6 +129,12 @@ namespace ToolRegister.Host
                     Geolocation.Feed(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
                     messages.Add("(the phone is at " + parts[0] + ", " + parts[1] + ")");
                     return;
+                case "network":
+                    if (rest != "on" && rest != "off")
+                        throw new FormatException("network on|off");
+                    Connectivity.Set(rest == "on" ? NetworkAccess.Internet : NetworkAccess.None);
+                    messages.Add("(the phone's network is " + rest + ")");
+                    return;
                 case "scan":
                     var scanner = ZXingScannerPage.Current;
                     if (scanner == null)

@@ -52,6 +52,10 @@ namespace ToolRegister
             Plugin.Multilingual.CrossMultilingual.Current.CurrentCultureInfo = ci;
             #endregion
 
+            // One handler, even when the phone creates the app again: losing the connection opens the network page on top.
+            Connectivity.ConnectivityChanged -= OnConnectivityChanged;
+            Connectivity.ConnectivityChanged += OnConnectivityChanged;
+
             // A stored UserID of 0, including when none was ever saved, counts as signed out and
             // opens the welcome page; any other value goes to the login screen.
             if (Preferences.Get("UserID", 0) == 0)
@@ -64,6 +68,12 @@ namespace ToolRegister
             {
                 await NavigationService.NavigateAsync("/NavigationPage/OneTimeLogin");
             }
+        }
+
+        static async void OnConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            if (e.NetworkAccess != NetworkAccess.Internet)
+                await ((App)Current).NavigationService.NavigateAsync("NetworkConnectivity");
         }
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)

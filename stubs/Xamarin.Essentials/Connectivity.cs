@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials Connectivity: the host is online, so access is Internet.
+// Stand-in for Xamarin.Essentials Connectivity: access is what the host sets (Internet until then); a change raises ConnectivityChanged on the main thread.
 using System;
 
 namespace Xamarin.Essentials
@@ -21,13 +21,19 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        static NetworkAccess access = NetworkAccess.Internet;
 
-        // the host's access never changes, so no handler is ever called
-        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
+        public static NetworkAccess NetworkAccess => access;
+
+        public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+
+        // the host's "network on" / "network off" command, as the phone's radio reports
+        public static void Set(NetworkAccess value)
         {
-            add { }
-            remove { }
+            if (value == access)
+                return;
+            access = value;
+            MainThread.BeginInvokeOnMainThread(() => ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(value)));
         }
     }
 }

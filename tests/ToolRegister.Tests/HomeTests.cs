@@ -94,6 +94,28 @@ namespace ToolRegister.Tests
             }
         }
 
+        [Fact]
+        public void LosingTheConnectionOpensTheNetworkPageUntilItIsBack()
+        {
+            Start(); // an earlier start in this process, as when the phone creates the app again
+            Home(NewAccount());
+            try
+            {
+                Shows("toast \"Check Internet Connection\"", Do("network off"));
+                Assert.IsType<NetworkConnectivity>(CurrentPage);
+                Assert.Equal(2, CurrentPage.Navigation.NavigationStack.Count);
+                Shows("toast \"Please check your internet connection.\"", Tap("Refresh"));
+                Assert.IsType<NetworkConnectivity>(CurrentPage);
+                Shows("toast \"Internet Connected\"", Do("network on"));
+                Tap("Refresh");
+                Assert.IsType<HomePage>(CurrentPage);
+            }
+            finally
+            {
+                Connectivity.Set(NetworkAccess.Internet);
+            }
+        }
+
         // ---- suspicious vehicle ------------------------------------------------------------
 
         [Fact]

@@ -24,6 +24,7 @@ namespace ToolRegister.ViewModels
             ApiCall = new WebServiceManager();
             PageDialogService = pageDialogService;
             DialogService = dialogService;
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
             Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
         }
 
@@ -39,7 +40,7 @@ namespace ToolRegister.ViewModels
         }
        
 
-        private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        private static void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
                 UserDialogs.Instance.Toast("Check Internet Connection");
