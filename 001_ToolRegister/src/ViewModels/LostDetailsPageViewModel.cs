@@ -120,8 +120,9 @@ namespace ToolRegister.ViewModels
         {
             await PopupNavigation.Instance.PushAsync(new ListPopup(AppResources.ShareDetails, KeywordShareList, (async x =>
             {
-                // The list popup has closed itself before sharing starts, so the share sheet does
-                // not open behind it.
+                // The list popup is closed before sharing starts, so the share sheet does not open
+                // behind it.
+                await PopupNavigation.Instance.PopAsync();
                 if (x.Value == 1)
                     PictureCommand();
                 else
