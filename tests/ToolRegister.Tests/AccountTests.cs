@@ -269,6 +269,18 @@ namespace ToolRegister.Tests
             Assert.IsType<HelpPage>(CurrentPage);
             Assert.Contains($"web \"{TestServer.Url}uwatch/Home/userguideapp?Roleid={Helpers.Settings.RoleID}&IsInDarkMode=false&v=", screen);
             Assert.Contains("\" (loaded)", screen);
+            // without the WEB_URL setting the video is on the app's own host
+            System.Environment.SetEnvironmentVariable("WEB_URL", null);
+            try
+            {
+                Do("menu");
+                screen = Tap(AppResources.Howtouse);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("WEB_URL", TestServer.Url);
+            }
+            Assert.Contains("web \"https://uat.dornetor.co.uk/dornetor/home/HowToVideoToolRegister\"", screen);
         }
 
         [Fact]

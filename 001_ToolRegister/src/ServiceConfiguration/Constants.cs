@@ -56,6 +56,8 @@ namespace ToolRegister.ServiceConfiguration
 
         public static string VehicleDataUrl => FromEnvironment("VEHICLE_DATA_URL") ?? "https://uk1.ukvehicledata.co.uk/";
 
+        public static string VideoHostUrl => FromEnvironment("WEB_URL") ?? "https://uat.dornetor.co.uk/";
+
         // API_URL, WEB_URL and VEHICLE_DATA_URL, when set, name the hosts to use instead.
         static string FromEnvironment(string name)
         {

@@ -21,7 +21,7 @@ namespace ToolRegister.Views {
         public VideoPage()
         {
             InitializeComponent();
-            Webview.Source = ServiceConfiguration.Constants.ImageUrl + "dornetor/home/HowToVideoToolRegister";
+            Webview.Source = ServiceConfiguration.Constants.VideoHostUrl + "dornetor/home/HowToVideoToolRegister";
         }
         protected override async void OnAppearing()
         {
