@@ -22,7 +22,7 @@ namespace ToolRegister.ServiceConfiguration
 
         public async Task<WebServiceResult<clsAccessToken>> UserLoginAsync(AccountModelReq req)
         {
-            WebServiceResult<clsAccessToken> userLoginDetail = new WebServiceResult<clsAccessToken>() { ErrorCode = 1 };
+            WebServiceResult<clsAccessToken> userLoginDetail = new WebServiceResult<clsAccessToken>();
             try
             {
                 HttpClient client = new HttpClient();
@@ -66,8 +66,6 @@ namespace ToolRegister.ServiceConfiguration
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                userLoginDetail.ErrorCode = 1;
-                userLoginDetail.ErrorMessage = ex.Message;
             }
             return userLoginDetail;
         }

@@ -263,8 +263,8 @@ namespace ToolRegister.ViewModels
             {
 
             }
-            // Reached on every path that does not return early, so the loading dialog started at
-            // the top is closed even after an exception.
+            // The store branch's finally closes the loading dialog on its early returns; this line
+            // closes it on the other paths, even after an exception.
             Acr.UserDialogs.UserDialogs.Instance.HideLoading();
         }
 
