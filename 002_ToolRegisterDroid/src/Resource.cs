@@ -1,6 +1,5 @@
 namespace ToolRegister.Droid
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.0.0.73")]
     public partial class Resource
     {
        
