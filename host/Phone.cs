@@ -54,6 +54,13 @@ namespace ToolRegister.Host
             try
             {
                 App = new App(new HostInitializer());
+                // as on Android, a new MainPage leaves the old modal pages behind
+                App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                        foreach (var modal in App.MainPage.Navigation.ModalStack.ToList())
+                            App.MainPage.Navigation.PopModalAsync(false);
+                };
                 App.SendStart();
             }
             catch (Exception e)

@@ -214,6 +214,13 @@ namespace ToolRegister.Tests
             Assert.IsType<MainPage>(CurrentPage);
             Assert.Contains($"entry (Username) \"{account.UserName}\"", screen);
             Assert.Equal("Brandnew#42", ViewModel<ViewModels.MainPageViewModel>().PassWord);
+            // forgotten at once: the reset ends on the new login page, no page left from before
+            Tap("Forgot username");
+            TapButton(AppResources.SendVerificationCode);
+            Type("Verification code", MailedCode(account.UserName));
+            TapButton(AppResources.RESETPASSWORD);
+            SetNewPassword("Brandnew#43");
+            Assert.IsType<MainPage>(CurrentPage);
         }
 
         [Fact]
