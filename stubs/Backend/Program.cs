@@ -282,7 +282,7 @@ namespace Backend
             Get(app, "/api/common/LogOutActiveDevice", c =>
             {
                 var me = Me(c);
-                if (me == null) return Ok(True);
+                if (me == null) return Denied();
                 var device = S.Devices.FirstOrDefault(d => d.Id == QInt(c, "DeviceToken_idx") && d.UserId == me.Id);
                 var token = c.Request.Headers["Token"].ToString();
                 if (device != null)
@@ -611,10 +611,9 @@ namespace Backend
             {
                 var me = Me(c);
                 if (me == null || me.Id != Int(b, "CreatedBy")) return Denied();
-                if (Blank(Str(b, "RegistrationNumber"))) return Fail("Please enter the registration number.");
                 S.VehicleReports.Add(new
                 {
-                    UserId = me.Id, Registration = Str(b, "RegistrationNumber").ToUpperInvariant(), Notes = Str(b, "Notes"), Stolen = Bool(b, "Stolen"), TaxExpired = Bool(b, "TaxExpired"),
+                    UserId = me.Id, Registration = Str(b, "RegistrationNumber")?.ToUpperInvariant(), Notes = Str(b, "Notes"), Stolen = Bool(b, "Stolen"), TaxExpired = Bool(b, "TaxExpired"),
                     Latitude = Dec(b, "Latitude"), Longitude = Dec(b, "Longitude"), Image = S.SaveImage(Bytes(b, "Vehicleimage")), IsManualIdentify = Bool(b, "IsManualIdentify"), Date = DateTime.Now
                 });
                 return Ok(True);

@@ -34,6 +34,7 @@ namespace ToolRegister.Tests
             Tap(@"\uf044");
             Type("First name", "anna");
             Type("Address", "1 high street");
+            Type("Email", "ivy.lee." + account.UserName + "@example.com");
             Tap("tap area \"United Kingdom\"");
             Type(AppResources.SearchCountry, "fra");
             Assert.DoesNotContain("Ireland", Screen);
@@ -44,7 +45,7 @@ namespace ToolRegister.Tests
             Assert.Contains("label \"1 High Street\"", screen);
             Assert.Contains("label \"+33\"", screen);
             var user = UserNamed(account.UserName);
-            Assert.Equal(("Anna", "1 High Street", 3), (user.FName, user.Address, user.CountryId));
+            Assert.Equal(("Anna", "1 High Street", 3, "ivy.lee." + account.UserName + "@example.com"), (user.FName, user.Address, user.CountryId, user.Email));
             Assert.Equal("Anna " + user.LName, Helpers.Settings.FullName);
         }
 
@@ -296,8 +297,9 @@ namespace ToolRegister.Tests
                 Assert.DoesNotContain(other, Store.Devices);
                 Assert.False(Store.Sessions.ContainsKey(other.Session));
             }
-            TapButton(AppResources.Logout);
+            screen = TapButton(AppResources.Logout);
             Assert.IsType<MainPage>(CurrentPage);
+            Assert.Contains($"entry (Username) \"{account.UserName}\"", screen);
             Assert.Equal(0, Preferences.Get("UserID", -1));
         }
 

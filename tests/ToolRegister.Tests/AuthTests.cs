@@ -273,6 +273,10 @@ namespace ToolRegister.Tests
             Assert.IsType<Messages>(CurrentPage);
             Assert.Contains("A message for you", screen);
             Assert.Equal("", Preferences.Get("MailID", ""));
+            Assert.Contains("item \"Hello | ", screen);
+            Assert.DoesNotContain("item \"Hello | ", Tap("Delete"));
+            lock (Store.Gate)
+                Assert.Contains(user.Id, mail.DeletedBy);
         }
 
         [Fact]

@@ -82,10 +82,17 @@ namespace ToolRegister.Tests
             var me = NewAccount();
             var user = UserOf(me);
             Home(me);
+            var token = Helpers.Settings.AccessToken;
             lock (Store.Gate)
-                Assert.True(Store.Sessions.ContainsValue(user.Id));
-            Tap("Logout");
+                Store.Sessions.Remove(token);
+            Shows("alert \"Alert\": \"Your session has expired. Please log in again.\"", Tap("Logout"));
+            Answer("OK");
+            lock (Store.Gate)
+                Store.Sessions[token] = user.Id;
+            var login = Tap("Logout");
             Assert.IsType<MainPage>(CurrentPage);
+            Shows("entry (Username) \"" + me.UserName + "\"", login);
+            Assert.Equal(me.Password, ViewModel<ViewModels.MainPageViewModel>().PassWord);
             Assert.Equal(0, Preferences.Get("UserID", -1));
             lock (Store.Gate)
             {
@@ -124,6 +131,19 @@ namespace ToolRegister.Tests
             Assert.Equal((true, true, true), ((bool)Field(report, "Stolen"), (bool)Field(report, "TaxExpired"), (bool)Field(report, "IsManualIdentify")));
             Assert.Equal((51.5m, -0.1m), ((decimal)Field(report, "Latitude"), (decimal)Field(report, "Longitude")));
             Assert.NotNull(Field(report, "Image"));
+            // the next report, saved without the check, carries none of this vehicle's answers
+            Answer("OK");
+            Do("photo " + Path.Combine(Path.GetTempPath(), "thome-vehicle.jpg"));
+            Tap("Suspicious vehicle");
+            Tap("Continue");
+            Tap("check box");
+            Tap("Continue");
+            Type("registration", "ab12cde");
+            Tap("Continue");
+            Tap("Save");
+            Tap("Confirm");
+            report = VehicleReports(user).Last();
+            Assert.Equal(("AB12CDE", false, false), ((string)Field(report, "Registration"), (bool)Field(report, "Stolen"), (bool)Field(report, "TaxExpired")));
         }
 
         [Fact]
@@ -155,7 +175,7 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
-        public void SavingNotesWithoutAPlateShowsTheServersAnswer()
+        public void SavingNotesWithoutAPlateSavesTheReport()
         {
             var me = NewAccount();
             StartVehicleReport(me);
@@ -169,8 +189,8 @@ namespace ToolRegister.Tests
             Tap("Save");
             Assert.IsType<SVehicleSavePopup>(CurrentPopup);
             Shows("Notes : No plate on it", Screen);
-            Shows("alert \"Alert\": \"Please enter the registration number.\"", Tap("Confirm"));
-            Assert.Empty(VehicleReports(UserOf(me)));
+            Shows("alert \"Success\": \"This vehicle has been successfully recorded.\"", Tap("Confirm"));
+            Assert.Equal("No plate on it", Field(VehicleReports(UserOf(me)).Single(), "Notes"));
         }
 
         // ---- messages ----------------------------------------------------------------------
@@ -298,6 +318,10 @@ namespace ToolRegister.Tests
             Assert.IsType<DodgyGear>(CurrentPage);
             Shows(match.ImageGuid, found);
             Hides(rest.ImageGuid, found);
+            Tap("tap area");
+            var none = Do("scan nothing-like-this");
+            Hides("item ", none);
+            Shows("No results", none);
         }
 
         [Fact]

@@ -202,6 +202,8 @@ namespace ToolRegister.Tests
             Assert.Equal(new[] { kept.Id }, ToolsOf(me).Select(t => t.Id));
             Assert.DoesNotContain(a.ImageGuid, list);
             Assert.Contains(kept.ImageGuid, list);
+            OpenTool(kept);
+            Assert.IsType<ToolsDetails>(CurrentPage);
         }
 
         [Fact]
@@ -259,7 +261,7 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
-        public void RetakingTheToolPictureSavesTheNewOne()
+        public void RetakingThePicturesSavesTheNewOnes()
         {
             var me = NewAccount();
             var tool = Seed(me, "Bosch");
@@ -270,9 +272,13 @@ namespace ToolRegister.Tests
             Do("photo " + Picture("retaken"));
             var review = Tap("Tool");
             Assert.Contains("image \"" + Picture("retaken") + "\"", review);
+            Tap("Retake picture");
+            Do("photo " + Picture("receipt"));
+            Assert.Contains("button \"View receipt image\"", Tap("Receipt"));
             Tap("Save");
             Assert.IsType<ToolsAndEquipment>(CurrentPage);
             Assert.Equal(File.ReadAllBytes(Picture("retaken")), Store.Images[tool.ImageGuid]);
+            Assert.Equal(File.ReadAllBytes(Picture("receipt")), Store.Images[tool.ReceiptGuid]);
         }
 
         [Fact]

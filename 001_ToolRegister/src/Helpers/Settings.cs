@@ -4,7 +4,8 @@ namespace ToolRegister.Helpers
 {
     /// <summary>
     /// The signed-in user's values, each kept in Preferences under the property's own name, so
-    /// code that reads Preferences "UserID" and Settings.UserID sees the same value.
+    /// code that reads Preferences "UserID" and Settings.UserID sees the same value. UserName is
+    /// the exception: "UserName" is the login page's remembered name, which outlives sign-out.
     /// </summary>
     public static class Settings
     {
@@ -16,8 +17,8 @@ namespace ToolRegister.Helpers
 
         public static string UserName
         {
-            get => Preferences.Get(nameof(UserName), string.Empty);
-            set => Preferences.Set(nameof(UserName), value);
+            get => Preferences.Get("SignedInUserName", string.Empty);
+            set => Preferences.Set("SignedInUserName", value);
         }
 
         public static string Password

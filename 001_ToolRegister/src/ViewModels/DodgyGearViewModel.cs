@@ -211,6 +211,7 @@ namespace ToolRegister.ViewModels
                         var searchImageResult = await ApiCall.GetSearchResult(SearchTerm, 0, true).ConfigureAwait(false);
                         if (searchImageResult.ErrorCode == 0)
                         {
+                            AwaitResult = searchImageResult.Data.Count > 0 ? AppResources.Pleasewait : AppResources.Noresults;
                             ImageList = searchImageResult.Data;
                         }
                         else

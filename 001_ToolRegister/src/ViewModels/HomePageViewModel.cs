@@ -301,6 +301,7 @@ namespace ToolRegister.ViewModels
         {
             Action taxAction = null;
             Action DVLAAction = null;
+            Stolen = TaxExpired = false;
 
             await PopupNavigation.Instance.PushAsync(new SuspiciousContinuePopup(async (x) =>
             {

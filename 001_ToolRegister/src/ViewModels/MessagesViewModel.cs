@@ -292,7 +292,7 @@ namespace ToolRegister.ViewModels
                     {
                         // The item is removed locally and its overlays closed only when ErrorCode
                         // is 0. Otherwise the list is left unchanged.
-                        InboxListData.Remove(InnMailModel);
+                        InboxListData.Remove(InboxListData.FirstOrDefault(m => m.MailID == InnMailModel.MailID));
                         IsContentViewLost = false;
                         IsContentView = false;
                         IsContentViewinBox = false;
@@ -572,6 +572,7 @@ namespace ToolRegister.ViewModels
                 {
                     PushModel = new InMailModel();
                     PushModel = inMailModel;
+                    InnMailModel = inMailModel;
                     IsContentView = false;
                     IsContentViewLost = false;
                     // The push flag is cleared here, so a later list tap takes the normal path.

@@ -357,7 +357,7 @@ namespace ToolRegister.ViewModels
             {
                 Response = Response + AppResources.enteremail + "\n";
             }
-            if (!string.IsNullOrEmpty(Email) && !Regex.IsMatch(Email, @"^([\w-]+)@([\w\-]+)((\.(\w){2,5})+)$"))
+            if (!string.IsNullOrEmpty(Email) && !Regex.IsMatch(Email, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", RegexOptions.IgnoreCase))
             {
                 Response = Response + AppResources.entervalidemail + "\n";
             }

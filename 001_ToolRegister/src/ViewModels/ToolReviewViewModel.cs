@@ -191,10 +191,11 @@ toolsModel = new ToolsModel();
             Tuple<byte[], string> ReceiptImageByte = await CommanHelper.GetPicturefromCameraServicewithImage();
             if (ReceiptImageByte == null)
                 return;
-            // Showing the receipt button takes both steps: ReceiptButton makes it visible and
-            // ReceiptHeight gives it a height of 45.
+            // Showing the receipt button takes three steps: ReceiptButton makes it visible,
+            // ReceiptHeight gives it a height of 45 and ViewImgBtn its text.
             ReceiptButton = true;
             ReceiptHeight = 45;
+            ViewImgBtn = AppResources.ViewReceiptImage;
             ReceiptImage = ReceiptImageByte.Item1;
             if (toolsModeltapped != null)
             {

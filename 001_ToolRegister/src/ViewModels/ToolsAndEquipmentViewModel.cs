@@ -412,6 +412,7 @@ namespace ToolRegister.ViewModels
                             await UserDialogs.Instance.AlertAsync(AppResources.Tooldeletedsuccessfully, AppResources.Alert, AppResources.OK);
                             ToolsAndEquipment.check = 0;
                             IsButtonStacklayout = false;
+                            CheckboxItem = 0;
                             UserDialogs.Instance.ShowLoading();
 
 
