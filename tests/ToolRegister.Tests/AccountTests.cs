@@ -18,7 +18,7 @@ namespace ToolRegister.Tests
             var account = NewAccount();
             var screen = OpenMyAccount(account);
             Assert.Equal(AppResources.MyAccount, CurrentPage.Title);
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             foreach (var shown in new[] { "Test " + user.LName, account.UserName, user.Email, "+44", user.MobileNumber, "AB1 2CD", "United Kingdom" })
                 Assert.Contains($"label \"{shown}\"", screen);
             Assert.Contains("label \"Free \"", screen);
@@ -41,10 +41,10 @@ namespace ToolRegister.Tests
             Tap("link \"France\"");
             var screen = Tap(AppResources.Save);
             Assert.Null(Host.HeadlessPlatform.TopDialog);
-            Assert.Contains("label \"Anna " + UserNamed(account.UserName).LName + "\"", screen);
+            Assert.Contains("label \"Anna " + UserOf(account).LName + "\"", screen);
             Assert.Contains("label \"1 High Street\"", screen);
             Assert.Contains("label \"+33\"", screen);
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.Equal(("Anna", "1 High Street", 3, "ivy.lee." + account.UserName + "@example.com"), (user.FName, user.Address, user.CountryId, user.Email));
             Assert.Equal("Anna " + user.LName, Helpers.Settings.FullName);
         }
@@ -70,21 +70,21 @@ namespace ToolRegister.Tests
             foreach (var message in new[] { AppResources.enterfirstname, AppResources.enteremail, AppResources.enterpostcode })
                 Assert.Contains(message, screen);
             Answer("OK");
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.Equal(("Test", "AB1 2CD"), (user.FName, user.PostCode));
         }
 
         [Fact]
         public void ProfileSaveRefusedByTheServerShowsWhy()
         {
-            var other = UserNamed(NewAccount().UserName);
+            var other = UserOf(NewAccount());
             var account = NewAccount();
             OpenMyAccount(account);
             Tap(@"\uf044");
             Type("Email", other.Email);
             var screen = Tap(AppResources.Save);
             Assert.Contains($"alert \"{AppResources.Error}\": \"Another account already uses this e-mail address.\"", screen);
-            Assert.NotEqual(other.Email, UserNamed(account.UserName).Email);
+            Assert.NotEqual(other.Email, UserOf(account).Email);
         }
 
         [Fact]
@@ -96,13 +96,13 @@ namespace ToolRegister.Tests
             Assert.IsType<Popups.ConfirmPopup>(CurrentPopup);
             Tap("button \"" + AppResources.No + "\"");
             Assert.Null(CurrentPopup);
-            Assert.NotNull(UserNamed(account.UserName));
+            Assert.NotNull(UserOf(account));
             Tap(AppResources.Delete);
             var screen = Tap("button \"" + AppResources.Yes + "\"");
             Assert.Contains($"alert \"{AppResources.Success}\": \"Your account is deleted successfully.\"", screen);
             Answer("OK");
             Assert.IsType<MainPage>(CurrentPage);
-            Assert.Null(UserNamed(account.UserName));
+            Assert.Null(UserOf(account));
         }
 
         [Fact]
@@ -110,13 +110,13 @@ namespace ToolRegister.Tests
         {
             var account = NewAccount();
             OpenMyAccount(account);
-            EndSessions(account.UserName);
+            EndSessions(account);
             Tap(AppResources.Delete);
             var screen = Tap("button \"" + AppResources.Yes + "\"");
             Assert.Contains($"alert \"{AppResources.Error}\": \"Your session has expired. Please log in again.\"", screen);
             Answer("OK");
             Assert.IsType<SubscriptionPage>(CurrentPage);
-            Assert.NotNull(UserNamed(account.UserName));
+            Assert.NotNull(UserOf(account));
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace ToolRegister.Tests
             screen = Answer("OK");
             Assert.DoesNotContain("-- loading", screen);
             Assert.DoesNotContain(AppResources.PaymentSuccessful, screen);
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.Equal(1, user.PackageId);
             lock (Store.Gate)
                 Assert.DoesNotContain(Store.Payments, p => p.UserId == user.Id && p.Done);
@@ -147,7 +147,7 @@ namespace ToolRegister.Tests
             Assert.Contains("label \"£19.99\"", screen);
             Assert.Contains("label \"Total tools: 500\"", screen);
             Assert.Equal(500, Preferences.Get("TotalTools", 0));
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.Equal((3, "£19.99"), (user.PackageId, user.PaidAmount));
             Tap(AppResources.Done);
             Assert.IsType<HomePage>(CurrentPage);
@@ -163,7 +163,7 @@ namespace ToolRegister.Tests
         {
             var account = NewAccount();
             lock (Store.Gate)
-                UserNamed(account.UserName).PackageId = 2;
+                UserOf(account).PackageId = 2;
             OpenPackages(account);
             var packages = ViewModel<PaymentPageViewModel>().PaymentList;
             Assert.Equal(new[] { true, false }, packages.Select(p => p.IsVisible));
@@ -174,18 +174,18 @@ namespace ToolRegister.Tests
         {
             var account = NewAccount();
             OpenPackages(account);
-            EndSessions(account.UserName);
+            EndSessions(account);
             var screen = TapButton("Pay with Google");
             Assert.Contains("Your session has expired. Please log in again.", screen);
             Answer("OK");
             Assert.IsType<MainPage>(CurrentPage);
-            Assert.Equal(1, UserNamed(account.UserName).PackageId);
+            Assert.Equal(1, UserOf(account).PackageId);
         }
 
         [Fact]
         public void FeedbackIsSentOnlyWithText()
         {
-            LogInQuietly(NewAccount());
+            Home(NewAccount());
             Do("menu");
             Tap(AppResources.SendFeedback);
             Assert.IsType<FeedbackPage>(CurrentPage);
@@ -239,7 +239,7 @@ namespace ToolRegister.Tests
             Tap(AppResources.SelectSubject);
             Tap("item \"Issue\"");
             Type(AppResources.Description, "The app crashes");
-            EndSessions(account.UserName);
+            EndSessions(account);
             var screen = TapButton(AppResources.Send);
             Assert.IsType<Popups.AlertPop_Up>(CurrentPopup);
             Assert.Contains("Your session has expired. Please log in again.", screen);
@@ -250,17 +250,17 @@ namespace ToolRegister.Tests
         public void ReferralPageOpensTheReferralLink()
         {
             var account = NewAccount();
-            LogInQuietly(account);
+            Home(account);
             var screen = Tap(AppResources.Referral);
             Assert.IsType<ReferralPage>(CurrentPage);
-            var id = UserNamed(account.UserName).Id;
+            var id = UserOf(account).Id;
             Assert.Contains($"web \"{TestServer.Url}dornetor/Home/TackReferal?FName=Test&AppName=5&UserID={id}&Lang=en\"", screen);
         }
 
         [Fact]
         public void HelpVideoAndGuideOpenTheirPages()
         {
-            LogInQuietly(NewAccount());
+            Home(NewAccount());
             var screen = Tap(AppResources.Howtouse);
             Assert.IsType<VideoPage>(CurrentPage);
             Assert.Contains($"web \"{TestServer.Url}dornetor/home/HowToVideoToolRegister\"", screen);
@@ -287,8 +287,8 @@ namespace ToolRegister.Tests
         public void ActiveDevicesLogOutAnotherPhoneThenThisOne()
         {
             var account = NewAccount();
-            LogInQuietly(account);
-            var user = UserNamed(account.UserName);
+            Home(account);
+            var user = UserOf(account);
             var other = new Device { UserId = user.Id, Session = "other-phone", PhoneModel = "", SerialNo = "other" };
             lock (Store.Gate)
             {
@@ -318,7 +318,7 @@ namespace ToolRegister.Tests
         public void RotationIsChosenInSettings()
         {
             Preferences.Set("Rotation", "0");
-            LogInQuietly(NewAccount());
+            Home(NewAccount());
             Tap("My account");
             Tap(AppResources.RotatePicture);
             var screen = Answer(AppResources.Cancel);
@@ -332,7 +332,7 @@ namespace ToolRegister.Tests
         [Fact]
         public void LanguageIsChangedInSettings()
         {
-            LogInQuietly(NewAccount());
+            Home(NewAccount());
             Tap("My account");
             Tap(AppResources.Change_Language);
             Assert.IsType<Popups.ChangeLanguage>(CurrentPopup);
@@ -343,15 +343,9 @@ namespace ToolRegister.Tests
             Assert.NotEqual("Home", CurrentPage.Title);
         }
 
-        string LogInQuietly((string UserName, string Password) account)
-        {
-            Preferences.Set("MessagePopup", true);
-            return LogIn(account);
-        }
-
         string OpenMyAccount((string UserName, string Password) account)
         {
-            LogInQuietly(account);
+            Home(account);
             Tap("My account");
             var screen = Tap("My account");
             Assert.IsType<SubscriptionPage>(CurrentPage);
@@ -369,26 +363,17 @@ namespace ToolRegister.Tests
 
         void OpenSupport((string UserName, string Password) account)
         {
-            LogInQuietly(account);
+            Home(account);
             Tap("button \"" + AppResources.Messages + "\"");
             Tap(AppResources.MessageToSupport);
             Assert.IsType<MessageSupportPage>(CurrentPage);
         }
 
-        string TapButton(string text, int index = 0) =>
-            Do("tap " + Phone.Screen.Items.Where(i => i.Text == $"button \"{text}\"").ElementAt(index).Number);
-
-        static User UserNamed(string name)
-        {
-            lock (Store.Gate)
-                return Store.Users.SingleOrDefault(u => u.UserName == name);
-        }
-
         // The server forgets the user's sessions, as when they expire.
-        static void EndSessions(string name)
+        static void EndSessions((string UserName, string Password) account)
         {
             lock (Store.Gate)
-                foreach (var key in Store.Sessions.Where(s => s.Value == UserNamed(name).Id).Select(s => s.Key).ToList())
+                foreach (var key in Store.Sessions.Where(s => s.Value == UserOf(account).Id).Select(s => s.Key).ToList())
                     Store.Sessions.Remove(key);
         }
     }

@@ -111,5 +111,72 @@ namespace ToolRegister.Tests
             Type("Password", account.Password);
             return Tap("Login");
         }
+
+        /// <summary>Logs in on a phone that has shown its welcome alert before: the home dashboard.</summary>
+        protected string Home((string UserName, string Password) account)
+        {
+            Preferences.Set("MessagePopup", true);
+            LogIn(account);
+            Assert.IsType<ToolRegister.Views.HomePage>(CurrentPage);
+            return Screen;
+        }
+
+        /// <summary>Taps the button whose text is exactly the given one (the index-th of several).</summary>
+        protected string TapButton(string text, int index = 0) =>
+            Do("tap " + Phone.Screen.Items.Where(i => i.Text == $"button \"{text}\"").ElementAt(index).Number);
+
+        /// <summary>From home, opens Dodgy Gear and taps the tool's picture.</summary>
+        protected string OpenItem(string imageGuid)
+        {
+            Tap("Dodgy Gear");
+            return Tap("deviceassetsthumbnail_" + imageGuid);
+        }
+
+        protected static User UserOf((string UserName, string Password) account)
+        {
+            lock (Store.Gate)
+                return Store.UserByName(account.UserName);
+        }
+
+        protected static Mail MailTo(User to, User from, string title, string body, int type = 2)
+        {
+            lock (Store.Gate)
+            {
+                var mail = new Mail { Id = Store.NextId(), FromId = from.Id, ToIds = { to.Id }, TypeID = type, Title = title, Body = body, Sent = DateTime.Now };
+                Store.Mails.Add(mail);
+                return mail;
+            }
+        }
+
+        /// <summary>A tool the account registered earlier, with a photo (and a receipt), maybe reported lost (1) or stolen (2).</summary>
+        protected static Tool Seed((string UserName, string Password) account, string maker, int? reported = null, bool receipt = false)
+        {
+            lock (Store.Gate)
+            {
+                var tool = new Tool
+                {
+                    Id = Store.NextId(), OwnerId = UserOf(account).Id, Maker = maker, ModelNumber = maker + "-M", SerialNumber = maker + "-S",
+                    Keyword = "Drill", description = "My " + maker, Created = DateTime.Now, ImageGuid = Store.SaveImage(File.ReadAllBytes(Picture("tool"))),
+                    ReceiptGuid = receipt ? Store.SaveImage(File.ReadAllBytes(Picture("receipt"))) : null, ReceiptImageType = receipt ? (byte?)2 : 3,
+                    ReportTypeId = reported, ReportDate = reported.HasValue ? DateTime.Now : (DateTime?)null,
+                };
+                Store.Tools.Add(tool);
+                return tool;
+            }
+        }
+
+        /// <summary>A small PNG picture in a temp folder, different for each name.</summary>
+        protected static string Picture(string name)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "toolregister-tools-" + Environment.ProcessId);
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, name + ".png");
+            if (!File.Exists(path))
+            {
+                var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
+                File.WriteAllBytes(path, png.Concat(System.Text.Encoding.UTF8.GetBytes(name)).ToArray());
+            }
+            return path;
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace ToolRegister.Tests
             var account = NewAccount();
             Preferences.Set("MessagePopup", true);
             LogIn(account);
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.IsType<HomePage>(CurrentPage);
             Assert.Equal(user.Id, Preferences.Get("UserID", 0));
             var device = Store.Devices.Last(d => d.UserId == user.Id);
@@ -48,7 +48,7 @@ namespace ToolRegister.Tests
             Preferences.Set("MessagePopup", true);
             Preferences.Set("MailID", "");
             LogIn(account);
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             if (!passwordStillValid)
                 user.Password = "Changed#1";
             var device = Store.Devices.Last(d => d.UserId == user.Id).Id;
@@ -75,7 +75,7 @@ namespace ToolRegister.Tests
             {
                 var account = NewAccount();
                 LogIn(account);
-                var screen = Start(UserNamed(account.UserName).Id);
+                var screen = Start(UserOf(account).Id);
                 Assert.IsType<OneTimeLogin>(CurrentPage);
                 Assert.True(ViewModel<ViewModels.OneTimeLoginViewModel>().IsUpdate);
                 Assert.Contains(AppResources.UpdateNow, screen);
@@ -152,7 +152,7 @@ namespace ToolRegister.Tests
             Assert.IsType<MainPage>(CurrentPage);
             Assert.Contains($"entry (Username) \"{account.UserName}\"", screen);
             Assert.Equal("Brandnew#42", ViewModel<ViewModels.MainPageViewModel>().PassWord);
-            Assert.Equal("Brandnew#42", UserNamed(account.UserName).Password);
+            Assert.Equal("Brandnew#42", UserOf(account).Password);
         }
 
         [Fact]
@@ -182,7 +182,7 @@ namespace ToolRegister.Tests
         public void FirstLoginAsksForANewPasswordAndChecksIt()
         {
             var account = NewAccount();
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             user.IsPasswordChanged = false;
             LogIn(account);
             Assert.IsType<CreatePassword>(CurrentPage);
@@ -209,7 +209,7 @@ namespace ToolRegister.Tests
             Type("Confirm password", "Brandnew#42");
             var screen = TapButton(AppResources.Save);
             Assert.Contains(AppResources.Yourpasswordhasbeenchangedsuccessfully, screen);
-            Assert.Equal("Brandnew#42", UserNamed(account.UserName).Password);
+            Assert.Equal("Brandnew#42", UserOf(account).Password);
             screen = Answer("OK");
             Assert.IsType<MainPage>(CurrentPage);
             Assert.Contains($"entry (Username) \"{account.UserName}\"", screen);
@@ -244,7 +244,7 @@ namespace ToolRegister.Tests
             Assert.Contains(AppResources.NewPasswordIsTooWeak, TapButton(AppResources.Save));
             Answer("OK");
             Assert.IsType<ConfirmPasswordPage>(CurrentPage);
-            Assert.Equal(account.Password, UserNamed(account.UserName).Password);
+            Assert.Equal(account.Password, UserOf(account).Password);
         }
 
         [Fact]
@@ -269,10 +269,10 @@ namespace ToolRegister.Tests
             Type("Username", account.UserName);
             Type("Password", account.Password);
             Tap("Login");
-            var user = UserNamed(account.UserName);
+            var user = UserOf(account);
             Assert.Equal("push-token-" + account.UserName, Store.Devices.Last(d => d.UserId == user.Id).DeviceToken);
 
-            var mail = MailTo(user, "A message for you");
+            var mail = MailTo(user, user, "Hello", "A message for you");
             var screen = Do($"notify MailID={mail.Id} body=\"Hello: A message for you\"");
             Assert.Contains("Hello: A message for you", screen);
             Assert.Equal(mail.Id.ToString(), Preferences.Get("MailID", ""));
@@ -293,8 +293,8 @@ namespace ToolRegister.Tests
             Preferences.Set("MessagePopup", true);
             OnlyTheNextAppListensForPushes();
             LogIn(account);
-            var user = UserNamed(account.UserName);
-            var mail = MailTo(user, "Opened from the tray");
+            var user = UserOf(account);
+            var mail = MailTo(user, user, "Hello", "Opened from the tray");
             Do($"opened MailID={mail.Id}");
             Assert.IsType<HomePage>(CurrentPage);
             Assert.Equal(mail.Id.ToString(), Preferences.Get("MailID", ""));
@@ -305,14 +305,6 @@ namespace ToolRegister.Tests
         }
 
         // ---- helpers for this area ----
-
-        static User UserNamed(string name)
-        {
-            lock (Store.Gate)
-                return Store.Users.Single(u => u.UserName == name);
-        }
-
-        string TapButton(string text) => Tap($"button \"{text}\"");
 
         // The code the backend mailed for the user's last password reset.
         static string MailedCode(string userName)
@@ -366,15 +358,5 @@ namespace ToolRegister.Tests
                 typeof(FirebasePushNotificationImplementation).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(CrossFirebasePushNotification.Current, null);
         }
 
-        static Mail MailTo(User user, string body)
-        {
-            var mail = new Mail { FromId = user.Id, ToIds = { user.Id }, TypeID = 2, Title = "Hello", Body = body, Sent = DateTime.Now };
-            lock (Store.Gate)
-            {
-                mail.Id = Store.NextId();
-                Store.Mails.Add(mail);
-            }
-            return mail;
-        }
     }
 }

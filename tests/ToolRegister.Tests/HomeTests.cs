@@ -18,8 +18,8 @@ namespace ToolRegister.Tests
         {
             var me = NewAccount();
             var other = UserOf(NewAccount());
-            MailTo(me, other, 2, "First", "one");
-            MailTo(me, other, 2, "Second", "two");
+            MailTo(UserOf(me), other, "First", "one");
+            MailTo(UserOf(me), other, "Second", "two");
             var screen = Home(me);
             Assert.IsType<HomePage>(CurrentPage);
             Shows("label \"2\"", screen);
@@ -217,7 +217,7 @@ namespace ToolRegister.Tests
             var me = NewAccount();
             var other = UserOf(NewAccount());
             var title = "Stolen drill " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            var mail = MailTo(me, other, 4, title, "A drill was stolen");
+            var mail = MailTo(UserOf(me), other, title, "A drill was stolen", 4);
             mail.ImageGuid = Store.SaveImage(new byte[] { 1, 2, 3 });
             mail.Latitude = 52.25m;
             mail.Longitude = -1.5m;
@@ -240,8 +240,8 @@ namespace ToolRegister.Tests
         {
             var me = NewAccount();
             var other = UserOf(NewAccount());
-            var received = MailTo(me, other, 2, "Hello there", "Plain body");
-            var sent = MailFrom(me, other, "My question", "Sent body");
+            var received = MailTo(UserOf(me), other, "Hello there", "Plain body");
+            var sent = MailTo(other, UserOf(me), "My question", "Sent body");
             Home(me);
             Tap("Messages");
             Tap("Hello there");
@@ -265,7 +265,7 @@ namespace ToolRegister.Tests
             var me = NewAccount();
             var other = UserOf(NewAccount());
             for (var i = 1; i <= 25; i++)
-                MailFrom(me, other, "Note " + i.ToString("00"), "Body");
+                MailTo(other, UserOf(me), "Note " + i.ToString("00"), "Body");
             Home(me);
             Tap("Messages");
             Assert.Equal(20, Rows(Tap("Sent"), "item \"Note ").Length);
@@ -278,7 +278,7 @@ namespace ToolRegister.Tests
         {
             var owner = NewAccount();
             var finder = NewAccount();
-            var tool = Reported(UserOf(owner), "Makita", "DHP482", "SN-1", 2);
+            var tool = Seed(owner, "Makita", 2);
             Home(finder);
             OpenItem(tool.ImageGuid);
             ContactOwner("Sam Finder", "07700900555", "At the market");
@@ -297,9 +297,9 @@ namespace ToolRegister.Tests
         [Fact]
         public void DodgyGearListsOtherUsersLostAndStolenTools()
         {
-            var other = UserOf(NewAccount());
-            var stolen = Reported(other, "Makita", "DHP482", "SN-2", 2);
-            var lost = Reported(other, "Bosch", "GSR18", "BB-2", 1);
+            var other = NewAccount();
+            var stolen = Seed(other, "Makita", 2);
+            var lost = Seed(other, "Bosch", 1);
             Home(NewAccount());
             var screen = Tap("Dodgy Gear");
             Shows("deviceassetsthumbnail_" + stolen.ImageGuid, screen);
@@ -312,9 +312,9 @@ namespace ToolRegister.Tests
         [Fact]
         public void ScrollingDodgyGearLoadsTheRestOnce()
         {
-            var other = UserOf(NewAccount());
+            var other = NewAccount();
             for (var i = 0; i < 105; i++)
-                Reported(other, "Makita", "DHP482", "LM-" + i, 2);
+                Seed(other, "Makita", 2);
             Home(NewAccount());
             Assert.Equal(100, Rows(Tap("Dodgy Gear"), "deviceassetsthumbnail_").Length);
             var rows = Rows(Do("scroll"), "deviceassetsthumbnail_");
@@ -327,10 +327,10 @@ namespace ToolRegister.Tests
         [Fact]
         public void DodgyGearSearchesByKeyword()
         {
-            var other = UserOf(NewAccount());
+            var other = NewAccount();
             var word = "Zq" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            var match = Reported(other, word, "GSR18", "BB-3", 1);
-            var rest = Reported(other, "Makita", "DHP482", "SN-3", 2);
+            var match = Seed(other, word, 1);
+            var rest = Seed(other, "Makita", 2);
             Home(NewAccount());
             Tap("Dodgy Gear");
             Tap("Search");
@@ -350,16 +350,15 @@ namespace ToolRegister.Tests
         [Fact]
         public void DodgyGearSearchesByScannedCode()
         {
-            var other = UserOf(NewAccount());
-            var serial = "SC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var match = Reported(other, "Hilti", "TE30", serial, 2);
-            var rest = Reported(other, "Makita", "DHP482", "SN-4", 2);
+            var other = NewAccount();
+            var match = Seed(other, "SC" + Guid.NewGuid().ToString("N").Substring(0, 8), 2);
+            var rest = Seed(other, "Makita", 2);
             Home(NewAccount());
             Tap("Dodgy Gear");
             Tap("Search");
             Tap("tap area");
             Assert.Equal("ZXingScannerPage", CurrentPage.GetType().Name);
-            var found = Do("scan " + serial);
+            var found = Do("scan " + match.SerialNumber);
             Assert.IsType<DodgyGear>(CurrentPage);
             Shows(match.ImageGuid, found);
             Hides(rest.ImageGuid, found);
@@ -372,13 +371,13 @@ namespace ToolRegister.Tests
         [Fact]
         public void OpeningAnItemShowsItsDetails()
         {
-            var tool = Reported(UserOf(NewAccount()), "Festool", "TS55", "FT-5", 2);
+            var tool = Seed(NewAccount(), "Festool", 2);
             Home(NewAccount());
             var details = OpenItem(tool.ImageGuid);
             Assert.IsType<LostDetailsPage>(CurrentPage);
             Shows("entry (Maker) \"Festool\"", details);
-            Shows("entry (Model) \"TS55\"", details);
-            Shows("entry (Serial) \"FT-5\"", details);
+            Shows("entry (Model) \"Festool-M\"", details);
+            Shows("entry (Serial) \"Festool-S\"", details);
             Shows("entry (Tool type) \"Drill\"", details);
             Shows("deviceassetsthumbnail_" + tool.ImageGuid, details);
         }
@@ -386,9 +385,9 @@ namespace ToolRegister.Tests
         [Fact]
         public void ContactingTheOwnerSendsThemAMessage()
         {
-            var owner = UserOf(NewAccount());
+            var owner = NewAccount();
             var finder = NewAccount();
-            var tool = Reported(owner, "DeWalt", "DCD796", "DW-6", 2);
+            var tool = Seed(owner, "DeWalt", 2);
             Home(finder);
             OpenItem(tool.ImageGuid);
             Do("location 53.4 -2.2");
@@ -398,14 +397,14 @@ namespace ToolRegister.Tests
             {
                 var contact = Store.Contacts.Single(c => c.ToolId == tool.Id);
                 Assert.Equal(("Pat", "07700900666", "Seen it", 53.4m, -2.2m), (contact.Name, contact.MobileNumber, contact.Note, contact.Latitude, contact.Longitude));
-                Assert.Contains(Store.Mails, m => m.ToIds.Contains(owner.Id) && m.TypeID == 1 && m.PrimaryID == contact.Id);
+                Assert.Contains(Store.Mails, m => m.ToIds.Contains(UserOf(owner).Id) && m.TypeID == 1 && m.PrimaryID == contact.Id);
             }
         }
 
         [Fact]
         public void ContactOwnerRulesAndServerRefusal()
         {
-            var tool = Reported(UserOf(NewAccount()), "Ryobi", "R18", "RY-7", 2);
+            var tool = Seed(NewAccount(), "Ryobi", 2);
             Home(NewAccount());
             OpenItem(tool.ImageGuid);
             Tap("Contact owner");
@@ -431,63 +430,6 @@ namespace ToolRegister.Tests
         }
 
         // ---- helpers -----------------------------------------------------------------------
-
-        static User UserOf((string UserName, string Password) account)
-        {
-            lock (Store.Gate)
-                return Store.Users.First(u => u.UserName == account.UserName);
-        }
-
-        /// <summary>Logs in on a phone that has shown its welcome alert before: the home dashboard.</summary>
-        string Home((string UserName, string Password) account)
-        {
-            Preferences.Set("MessagePopup", true);
-            LogIn(account);
-            Assert.IsType<HomePage>(CurrentPage);
-            return Screen;
-        }
-
-        static Mail MailTo((string UserName, string Password) to, User from, int type, string title, string body)
-        {
-            lock (Store.Gate)
-            {
-                var mail = new Mail { Id = Store.NextId(), FromId = from.Id, ToIds = { UserOf(to).Id }, TypeID = type, Title = title, Body = body, Sent = DateTime.Now };
-                Store.Mails.Add(mail);
-                return mail;
-            }
-        }
-
-        static Mail MailFrom((string UserName, string Password) from, User to, string title, string body)
-        {
-            lock (Store.Gate)
-            {
-                var mail = new Mail { Id = Store.NextId(), FromId = UserOf(from).Id, ToIds = { to.Id }, TypeID = 2, Title = title, Body = body, Sent = DateTime.Now };
-                Store.Mails.Add(mail);
-                return mail;
-            }
-        }
-
-        /// <summary>A tool of the owner's, reported lost (1) or stolen (2), with a picture.</summary>
-        static Tool Reported(User owner, string maker, string model, string serial, int type)
-        {
-            lock (Store.Gate)
-            {
-                var tool = new Tool
-                {
-                    Id = Store.NextId(), OwnerId = owner.Id, Maker = maker, ModelNumber = model, SerialNumber = serial, Keyword = "Drill",
-                    ReportTypeId = type, ReportDate = DateTime.Now, Created = DateTime.Now, ImageGuid = Store.SaveImage(new byte[] { 7, 7, 7 }),
-                };
-                Store.Tools.Add(tool);
-                return tool;
-            }
-        }
-
-        /// <summary>Opens Dodgy Gear from home and taps the tool's picture.</summary>
-        string OpenItem(string imageGuid)
-        {
-            Tap("Dodgy Gear");
-            return Tap("deviceassetsthumbnail_" + imageGuid);
-        }
 
         /// <summary>Fills the contact-owner popup with the location shared and sends it.</summary>
         void ContactOwner(string name, string mobile, string note)

@@ -327,7 +327,8 @@ namespace ToolRegister.Tests
         public void LostToolDetailsCanBeShared()
         {
             var tool = Seed(NewAccount(), "Metabo", reported: 1);
-            OpenLostTool(NewAccount(), tool);
+            Home(NewAccount());
+            OpenItem(tool.ImageGuid);
             Tap("Share");
             var shared = Tap("Share tool details");
             Assert.Contains("-- phone: Share: Share tool details", shared);
@@ -344,25 +345,6 @@ namespace ToolRegister.Tests
             var list = Tap("Tools and equipment");
             Assert.IsType<ToolsAndEquipment>(CurrentPage);
             return list;
-        }
-
-        /// <summary>Logs the account in and waits on the home page with the phone's position known.</summary>
-        void Home((string UserName, string Password) me)
-        {
-            Preferences.Set("MailID", "");
-            LogIn(me);
-            Do("location 51.5 -0.12");
-            if (Host.HeadlessPlatform.TopDialog != null)
-                Answer("OK");
-        }
-
-        /// <summary>Opens a reported tool's details from Dodgy Gear.</summary>
-        void OpenLostTool((string UserName, string Password) me, Tool tool)
-        {
-            Home(me);
-            Tap("Dodgy Gear");
-            Tap(tool.ImageGuid);
-            Assert.IsType<LostDetailsPage>(CurrentPage);
         }
 
         /// <summary>Taps the tool's picture in the list.</summary>
@@ -385,43 +367,11 @@ namespace ToolRegister.Tests
             return Do("tap " + (picture.Number + 1));
         }
 
-        static User UserOf((string UserName, string Password) account) => Store.UserByName(account.UserName);
-
         static System.Collections.Generic.List<Tool> ToolsOf((string UserName, string Password) account)
         {
             lock (Store.Gate)
                 return Store.Tools.Where(t => t.OwnerId == UserOf(account).Id).ToList();
         }
 
-        /// <summary>A tool the account registered earlier, with a photo (and a receipt), maybe reported.</summary>
-        static Tool Seed((string UserName, string Password) account, string maker, int? reported = null, bool receipt = false)
-        {
-            lock (Store.Gate)
-            {
-                var tool = new Tool
-                {
-                    Id = Store.NextId(), OwnerId = UserOf(account).Id, Maker = maker, ModelNumber = maker + "-M", SerialNumber = maker + "-S",
-                    Keyword = "Drill", description = "My " + maker, Created = DateTime.Now, ImageGuid = Store.SaveImage(File.ReadAllBytes(Picture("tool"))),
-                    ReceiptGuid = receipt ? Store.SaveImage(File.ReadAllBytes(Picture("receipt"))) : null, ReceiptImageType = receipt ? (byte?)2 : 3,
-                    ReportTypeId = reported, ReportDate = reported.HasValue ? DateTime.Now : (DateTime?)null,
-                };
-                Store.Tools.Add(tool);
-                return tool;
-            }
-        }
-
-        /// <summary>A small PNG picture in a temp folder, different for each name.</summary>
-        static string Picture(string name)
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "toolregister-tools-" + Environment.ProcessId);
-            Directory.CreateDirectory(folder);
-            var path = Path.Combine(folder, name + ".png");
-            if (!File.Exists(path))
-            {
-                var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
-                File.WriteAllBytes(path, png.Concat(System.Text.Encoding.UTF8.GetBytes(name)).ToArray());
-            }
-            return path;
-        }
     }
 }
