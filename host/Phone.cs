@@ -161,7 +161,7 @@ namespace ToolRegister.Host
                     Scroll();
                     return;
                 default:
-                    throw new InvalidOperationException("unknown command; commands: tap N, type N TEXT, answer TEXT, back, menu, photo PATH, location LAT LON, scan TEXT, notify KEY=VALUE..., opened KEY=VALUE..., token TEXT, show, quit");
+                    throw new InvalidOperationException("unknown command; commands: tap N, type N TEXT, answer TEXT, back, menu, photo PATH, location LAT LON, network off|on, scan TEXT, notify KEY=VALUE..., opened KEY=VALUE..., token TEXT, scroll, show, quit");
             }
         }
 
