@@ -149,7 +149,7 @@ namespace ToolRegister.Tests
             Assert.NotNull(Field(report, "Image"));
             // the next report, saved without the check, carries none of this vehicle's answers
             Answer("OK");
-            Do("photo " + Path.Combine(Path.GetTempPath(), "thome-vehicle.jpg"));
+            Do("photo " + Picture("car"));
             Tap("Suspicious vehicle");
             Tap("Continue");
             Tap("check box");
@@ -449,9 +449,7 @@ namespace ToolRegister.Tests
         {
             Preferences.Set("VehiclePopup", true);
             Home(account);
-            var photo = Path.Combine(Path.GetTempPath(), "thome-vehicle.jpg");
-            File.WriteAllBytes(photo, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
-            Do("photo " + photo);
+            Do("photo " + Picture("car"));
             Do("location 51.5 -0.1");
             Tap("Suspicious vehicle");
             Assert.IsType<DontShowAgainPopup>(CurrentPopup);
