@@ -85,6 +85,24 @@ namespace ToolRegister.Tests
 
         protected string Answer(string button) => Do("answer " + button);
 
+        /// <summary>Until disposed, the app's server can't be reached: API_URL names a loopback port nothing listens on.</summary>
+        protected static IDisposable ServerDown()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("API_URL", $"http://127.0.0.1:{port}/");
+            return new Restore(() => Environment.SetEnvironmentVariable("API_URL", TestServer.Url));
+        }
+
+        sealed class Restore : IDisposable
+        {
+            readonly Action undo;
+            public Restore(Action undo) => this.undo = undo;
+            public void Dispose() => undo();
+        }
+
         /// <summary>An account whose first password has been changed, made through the backend's sign-up.</summary>
         protected (string UserName, string Password) NewAccount()
         {
