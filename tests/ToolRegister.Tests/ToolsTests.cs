@@ -195,7 +195,12 @@ namespace ToolRegister.Tests
             var kept = Seed(me, "Hilti");
             OpenTools(me);
             Tick(a);
-            Tick(b);
+            Tick(kept);
+            Tap("\\uf0fe");
+            Answer("OK");
+            Do("back");
+            Tick(a);
+            Assert.Contains("button \"Delete\"", Tick(b));
             Assert.Contains("\"Do you want to delete these tools?\"", Tap("Delete"));
             Assert.Contains("\"Tool deleted successfully.\"", Answer("Yes"));
             var list = Answer("OK");
@@ -300,6 +305,10 @@ namespace ToolRegister.Tests
         {
             var me = NewAccount();
             var tool = Seed(me, "Bosch", receipt: true);
+            var photo = new byte[600000];
+            new Random(1).NextBytes(photo);
+            lock (Store.Gate)
+                Store.Images[tool.ReceiptGuid] = photo;
             OpenTools(me);
             OpenTool(tool);
             Tap("Review");
@@ -307,6 +316,7 @@ namespace ToolRegister.Tests
             Assert.IsType<ReceiptImage>(CurrentPage);
             var source = Assert.IsType<Xamarin.Forms.UriImageSource>(ViewModel<ReceiptImageViewModel>().Imagedata);
             Assert.Contains(tool.ReceiptGuid, source.Uri.ToString());
+            Assert.Equal(photo, ViewModel<ReceiptImageViewModel>().getImageFromUrl(source.Uri.ToString()));
         }
 
         [Fact]

@@ -39,12 +39,15 @@ namespace ToolRegister.Popups
                 if (LocCheckBox.IsChecked)
                 {
 
-                    // If no location comes back, the coordinates keep whatever they held before,
-                    // so an earlier fix can still be sent.
+                    // If no location comes back, the box is unticked, so the user sees that the
+                    // details go without one.
                     var Location = await CommanHelper.GetLocationService();
 
                     if (Location == null)
+                    {
+                        LocCheckBox.IsChecked = false;
                         return;
+                    }
 
                     OwnerModel.Latitude = Location.Item1;
                     OwnerModel.Longitude = Location.Item2;

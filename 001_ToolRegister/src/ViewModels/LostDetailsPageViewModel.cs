@@ -209,15 +209,14 @@ namespace ToolRegister.ViewModels
             {
                 UserDialogs.Instance.ShowLoading();
                 // The short delay gives the loading overlay a chance to appear before the download
-                // below blocks.
+                // below starts.
                 await Task.Delay(200);
             byte[] byteArray;
             Uri uri = new Uri(lostStolenItemModel.ImageUrl.Uri.ToString(), UriKind.Absolute);
             using (var webClient = new WebClient())
             {
-                 // DownloadData is synchronous, so the calling thread waits for the whole
-                 // download.
-                 byteArray = webClient.DownloadData(uri);
+                 // Awaited, so the calling thread stays free while the picture downloads.
+                 byteArray = await webClient.DownloadDataTaskAsync(uri);
             }
             var path = CommanHelper.SaveTempPicture(lostStolenItemModel.ImageUniqueID, byteArray);
             ShareFileRequest request = new ShareFileRequest
@@ -235,6 +234,8 @@ namespace ToolRegister.ViewModels
                 }
             catch (Exception)
             {
+                UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, AppResources.Alert, AppResources.OK);
             }
             finally
             {

@@ -82,8 +82,8 @@ namespace ToolRegister.ViewModels
             {
                 using (BinaryReader binaryReader = new BinaryReader(httpWebReponse.GetResponseStream()))
                 {
-                    // Reads at most 500000 bytes; anything longer than that is cut off.
-                    imageData = binaryReader.ReadBytes(500000);
+                    // Reads the whole body, however long the image is.
+                    imageData = ReadFully(binaryReader.BaseStream);
                     binaryReader.Close();
                 }
             }

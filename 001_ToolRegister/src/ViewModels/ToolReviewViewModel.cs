@@ -252,9 +252,9 @@ toolsModel = new ToolsModel();
             IsContentViewImage = true;
 
             // Until a photo has been retaken here, the zoomed view shows the tapped model's stored
-            // image URL. After a retake, IsToolImage is set and the freshly captured Imagedata is
-            // shown instead.
-            if (toolsModeltapped != null && IsToolImage == false)
+            // image URL when the page shows that model. After a retake, or when the page shows
+            // toolsModel, Imagedata is shown instead.
+            if (toolsModeltapped != null && toolsModeltapped.Tapped && IsToolImage == false)
             {
                 ZoomImage = (ImageSource)toolsModeltapped.ImageUrl1;
             }

@@ -305,16 +305,16 @@ namespace ToolRegister.ViewModels
                 var response = await ApiCall.MulipleToolReportApi(mulipleToolReportModel);
                 if (response.ErrorCode == 0)
                 {
-                    // The message is chosen by comparing the lowercased display Text with "stolen"
-                    // and "lost". Only the stolen message adds the notification sentence.
-                    if (keywordModel.Text.ToLower() == "stolen")
+                    // The message is chosen by the entry's Value, 2 Stolen and 1 Lost, as the display
+                    // Text is translated. Only the stolen message adds the notification sentence.
+                    if (keywordModel.Value == 2)
                     {
                         UserDialogs.Instance.HideLoading();
                         await UserDialogs.Instance.AlertAsync($"“{AppResources.reportedyourtool}{keywordModel.Text.ToLower()}. {AppResources.ItwilnowappearonDodgy}. {AppResources.notificationhasbeensent}”", AppResources.Alert, AppResources.OK);
                     }
                     else if(response.ErrorMessage.ToLower().Trim()== "internal server error")
                     {
-                        if (keywordModel.Text.ToLower() == "stolen")
+                        if (keywordModel.Value == 2)
                         {
                             UserDialogs.Instance.HideLoading();
                             await UserDialogs.Instance.AlertAsync($"“{AppResources.reportedyourtool}{keywordModel.Text.ToLower()}. {AppResources.ItwilnowappearonDodgy}. {AppResources.notificationhasbeensent}”", AppResources.Alert, AppResources.OK);
@@ -327,7 +327,7 @@ namespace ToolRegister.ViewModels
                         }
                         await PageNavigation.GoBackAsync();
                     }
-                    else if (keywordModel.Text.ToLower() == "lost")
+                    else if (keywordModel.Value == 1)
                     {
                         UserDialogs.Instance.HideLoading();
                         await UserDialogs.Instance.AlertAsync($"“{AppResources.reportedyourtool}{keywordModel.Text.ToLower()}. {AppResources.ItwilnowappearonDodgy}”", AppResources.Alert, AppResources.OK);
@@ -468,6 +468,7 @@ namespace ToolRegister.ViewModels
         async void ExecuteSaveMultipleToolCommand()
         {
             mulipleToolReportModel.DeviceAssetsIDs = new List<int>();
+            num2 = 0;
             foreach (var item in ReportListData)
             {
                 // A null report type is treated as 0. Only types 0 and 3 can be reported.

@@ -116,9 +116,9 @@ namespace ToolRegister.ViewModels
                     var response = await ApiCall.MulipleToolReportApi(model);
                     if (response.ErrorCode == 0)
                     {
-                        // Compares the localized item text with "stolen" after lowering it. Only
-                        // then is the extra notification sentence added to the message.
-                        if (keywordModel.Text.ToLower() == "stolen")
+                        // Value 2 is Stolen, whatever the item's translated text. Only then is the
+                        // extra notification sentence added to the message.
+                        if (keywordModel.Value == 2)
                         {
                             UserDialogs.Instance.HideLoading();
                             await UserDialogs.Instance.AlertAsync("“" + AppResources.reportedyourtool + " " + keywordModel.Text.ToLower()
@@ -134,7 +134,7 @@ namespace ToolRegister.ViewModels
                     }
                     else if (response.ErrorMessage.ToLower().Trim() == "internal server error")
                     {
-                        if (keywordModel.Text.ToLower() == "stolen")
+                        if (keywordModel.Value == 2)
                         {
                             UserDialogs.Instance.HideLoading();
                             await UserDialogs.Instance.AlertAsync("“" + AppResources.reportedyourtool + " " + keywordModel.Text.ToLower()

@@ -47,7 +47,13 @@ namespace ToolRegister.Views
 
         protected async override void OnAppearing()
         {
+            // The list is reloaded on each return with nothing ticked, so the selection, its count
+            // and the button row start again from nothing along with check.
             check = 0;
+            SelectedItem.Clear();
+            (BindingContext as ToolsAndEquipmentViewModel).CheckboxItem = 0;
+            rowheight.Height = 0;
+            (BindingContext as ToolsAndEquipmentViewModel).IsButtonStacklayout = false;
             base.OnAppearing();
             UserDialogs.Instance.ShowLoading();
             try
