@@ -301,7 +301,12 @@ namespace ToolRegister.Tests
             Assert.Contains($"item \"{AppResources.Unknown} | {AppResources.Logout}\"", screen);
             Assert.Contains($" | {AppResources.CurrentDevice} | {AppResources.Logout}\"", screen);
             var row = $"item \"{AppResources.Unknown} | {AppResources.Logout}\"";
-            screen = Do("tap " + Phone.Screen.Items.SkipWhile(i => i.Text != row).First(i => i.Text == $"button \"{AppResources.Logout}\"").Number);
+            string LogOutOther() => Do("tap " + Phone.Screen.Items.SkipWhile(i => i.Text != row).First(i => i.Text == $"button \"{AppResources.Logout}\"").Number);
+            using (ServerDown())
+                screen = LogOutOther();
+            Assert.Contains($"alert \"{AppResources.Alert}\"", screen);
+            Assert.Contains(row, Answer("OK"));
+            screen = LogOutOther();
             Assert.DoesNotContain(AppResources.Unknown, screen);
             lock (Store.Gate)
             {

@@ -99,10 +99,16 @@ namespace ToolRegister.ViewModels
                 }
                 else
                 {
-                    await ApiCall.LogOutActiveDeviceApi(x.DeviceToken_idx);
+                    var result = await ApiCall.LogOutActiveDeviceApi(x.DeviceToken_idx);
+                    if (!result.IsSuccess)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        await UserDialogs.Instance.AlertAsync(result.ErrorMessage, AppResources.Alert, AppResources.OK);
+                        return;
+                    }
                 }
 
-                // The row is removed whether or not the sign-out call succeeded.
+                // The row is removed once the sign-out call succeeded.
                 DeviceList.Remove(x);
 
                 UserDialogs.Instance.HideLoading();

@@ -78,8 +78,8 @@ namespace ToolRegister.ViewModels
                 {
                     try
                     {
-                        // Whitespace-only feedback passes this check and is sent.
-                        if (string.IsNullOrEmpty(FeedbackText))
+                        // Empty or whitespace-only feedback is not sent.
+                        if (string.IsNullOrWhiteSpace(FeedbackText))
                         {
                             IsValidationVisible = true;
                             ValidationText = AppResources.PleaseEnterFeedback;
@@ -100,8 +100,11 @@ namespace ToolRegister.ViewModels
                                 // and home page.
                                 await PageNavigation.NavigateAsync($"/DashBoardPage/NavigationPage/HomePage");
                             }
-                            // Also covers a result that is not a success, which closes the loading
-                            // with no message.
+                            else
+                            {
+                                UserDialogs.Instance.HideLoading();
+                                await UserDialogs.Instance.AlertAsync(result.ErrorMessage, AppResources.Alert, AppResources.OK, null);
+                            }
                             UserDialogs.Instance.HideLoading();
                         }
                     }

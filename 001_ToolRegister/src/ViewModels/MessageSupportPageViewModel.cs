@@ -243,6 +243,7 @@ namespace ToolRegister.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, ex.Message));
             }
         });
         #endregion

@@ -376,8 +376,8 @@ namespace ToolRegister.ViewModels
         }
         /// <summary>
         /// The loading indicator is hidden on every path, including validation never reaching
-        /// ShowLoading. Any exception, for example a null CountryId in the response, is swallowed
-        /// after hiding the loader.
+        /// ShowLoading. Any exception hides the loader and tells the user that something went
+        /// wrong.
         /// </summary>
         private async void ExecuteSaveCommand()
         {
@@ -418,9 +418,8 @@ namespace ToolRegister.ViewModels
                     Address = toolSetupResult.Data.Address;
                     PinCode = toolSetupResult.Data.PostCode;
                     CountryType = toolSetupResult.Data.CountryName;
-                    // .Value throws if the server returns no country. The catch below then hides
-                    // the loader, but the page stays in edit mode.
-                    CountryId = toolSetupResult.Data.CountryId.Value;
+                    // A profile with no country leaves CountryId at 0.
+                    CountryId = toolSetupResult.Data.CountryId ?? 0;
                     // These five flags are switched together to return to read-only mode;
                     // EditCommand and CancelCommand set the same group.
                     PreEdit = true;
@@ -440,6 +439,7 @@ namespace ToolRegister.ViewModels
             catch (Exception ex)
             {
                 UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, $"{ AppResources.Error}", $"{ AppResources.OK}");
             }
         }
 
@@ -479,7 +479,7 @@ namespace ToolRegister.ViewModels
                 Email = toolSetupResult.Data.Email;
                 Username = toolSetupResult.Data.UserName;
                 CountryType = toolSetupResult.Data.CountryName;
-                CountryId = toolSetupResult.Data.CountryId.Value;
+                CountryId = toolSetupResult.Data.CountryId ?? 0;
             }
             PreEdit = true;
             PostEdit = false;
@@ -710,7 +710,7 @@ namespace ToolRegister.ViewModels
                     Email = toolSetupResult.Data.Email;
                     Username = toolSetupResult.Data.UserName;
                     CountryType = toolSetupResult.Data.CountryName;
-                    CountryId = toolSetupResult.Data.CountryId.Value;
+                    CountryId = toolSetupResult.Data.CountryId ?? 0;
                     // The prefix comes with the profile here, so no separate country-code call is
                     // needed on load.
                     IsCountryCode = true;
@@ -722,6 +722,7 @@ namespace ToolRegister.ViewModels
             catch (Exception ex)
             {
                 UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, $"{AppResources.Alert}", $"{AppResources.OK}");
             }
         }
         #endregion
