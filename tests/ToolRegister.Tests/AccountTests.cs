@@ -75,6 +75,20 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
+        public void CountrySearchWorksAfterMyAccountOpenedOffline()
+        {
+            Home(NewAccount());
+            Tap("My account");
+            using (ServerDown())
+                Tap("My account");
+            Answer("OK");
+            Tap(@"\uf044");
+            Tap("tap area");
+            var screen = Type(AppResources.SearchCountry, "fra");
+            Assert.DoesNotContain("! type", screen);
+        }
+
+        [Fact]
         public void ProfileSaveRefusedByTheServerShowsWhy()
         {
             var other = UserOf(NewAccount());

@@ -619,9 +619,11 @@ namespace ToolRegister.ViewModels
             try
             {
                 var result = await ApiCall.CountryKeyword();
-
-                CountryList = result.Data;
-                MaincountryList = result.Data;
+                if (result.IsSuccess)
+                {
+                    CountryList = result.Data;
+                    MaincountryList = result.Data;
+                }
             }
             catch (Exception ex) { }
             UserDialogs.Instance.HideLoading();
