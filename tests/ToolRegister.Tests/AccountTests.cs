@@ -75,6 +75,20 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
+        public void CountrySearchWorksAfterMyAccountOpenedOffline()
+        {
+            Home(NewAccount());
+            Tap("My account");
+            using (ServerDown())
+                Tap("My account");
+            Answer("OK");
+            Tap(@"\uf044");
+            Tap("tap area");
+            var screen = Type(AppResources.SearchCountry, "fra");
+            Assert.DoesNotContain("! type", screen);
+        }
+
+        [Fact]
         public void ProfileSaveRefusedByTheServerShowsWhy()
         {
             var other = UserOf(NewAccount());
@@ -301,7 +315,12 @@ namespace ToolRegister.Tests
             Assert.Contains($"item \"{AppResources.Unknown} | {AppResources.Logout}\"", screen);
             Assert.Contains($" | {AppResources.CurrentDevice} | {AppResources.Logout}\"", screen);
             var row = $"item \"{AppResources.Unknown} | {AppResources.Logout}\"";
-            screen = Do("tap " + Phone.Screen.Items.SkipWhile(i => i.Text != row).First(i => i.Text == $"button \"{AppResources.Logout}\"").Number);
+            string LogOutOther() => Do("tap " + Phone.Screen.Items.SkipWhile(i => i.Text != row).First(i => i.Text == $"button \"{AppResources.Logout}\"").Number);
+            using (ServerDown())
+                screen = LogOutOther();
+            Assert.Contains($"alert \"{AppResources.Alert}\"", screen);
+            Assert.Contains(row, Answer("OK"));
+            screen = LogOutOther();
             Assert.DoesNotContain(AppResources.Unknown, screen);
             lock (Store.Gate)
             {
