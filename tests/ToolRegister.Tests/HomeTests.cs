@@ -99,7 +99,12 @@ namespace ToolRegister.Tests
         public void LosingTheConnectionOpensTheNetworkPageUntilItIsBack()
         {
             Start(); // an earlier start in this process, as when the phone creates the app again
-            Home(NewAccount());
+            var me = NewAccount();
+            Home(me);
+            // a message arriving meanwhile is counted, on the main thread, when home shows again
+            var countSetOffMainThread = new System.Collections.Generic.List<bool>();
+            ViewModel<ViewModels.HomePageViewModel>().PropertyChanged += (s, e) => { if (e.PropertyName == "Count") countSetOffMainThread.Add(Xamarin.Forms.Device.IsInvokeRequired); };
+            MailTo(UserOf(me), UserOf(NewAccount()), "Offline", "one");
             try
             {
                 Shows("toast \"Check Internet Connection\"", Do("network off"));
@@ -108,8 +113,9 @@ namespace ToolRegister.Tests
                 Shows("toast \"Please check your internet connection.\"", Tap("Refresh"));
                 Assert.IsType<NetworkConnectivity>(CurrentPage);
                 Shows("toast \"Internet Connected\"", Do("network on"));
-                Tap("Refresh");
+                Shows("label \"1\"", Tap("Refresh"));
                 Assert.IsType<HomePage>(CurrentPage);
+                Assert.Equal(new[] { false }, countSetOffMainThread);
             }
             finally
             {
@@ -160,6 +166,26 @@ namespace ToolRegister.Tests
             Tap("Confirm");
             report = VehicleReports(user).Last();
             Assert.Equal(("AB12CDE", false, false), ((string)Field(report, "Registration"), (bool)Field(report, "Stolen"), (bool)Field(report, "TaxExpired")));
+            // the check can't reach the licensing authority: the user is told, the loading goes
+            Answer("OK");
+            Do("photo " + Picture("car"));
+            Tap("Suspicious vehicle");
+            Tap("Continue");
+            Tap("check box");
+            Tap("Continue");
+            Type("registration", "xy19zzz");
+            Tap("Continue");
+            Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", "http://127.0.0.1:1/");
+            try
+            {
+                var failed = Tap("Continue");
+                Shows("alert \"Alert\": \"Something went wrong\"", failed);
+                Hides("-- loading", failed);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", TestServer.Url);
+            }
         }
 
         [Fact]
@@ -186,6 +212,19 @@ namespace ToolRegister.Tests
             Assert.IsType<AlertPop_Up>(CurrentPopup);
             Shows("Vehicale number is incorrect. Please change it and try again.", unknown);
             Tap("OK");
+            Assert.IsType<SuspiciousVehiclePopup>(CurrentPopup);
+            // the vehicle data answers with an error status: the number is not taken unchecked
+            Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", TestServer.Url + "down/");
+            try
+            {
+                Type("registration", "xy19zzz");
+                Shows("Failed", Tap("Continue"));
+                Tap("OK");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", TestServer.Url);
+            }
             Assert.IsType<SuspiciousVehiclePopup>(CurrentPopup);
             Assert.Empty(VehicleReports(UserOf(me)));
         }

@@ -132,9 +132,11 @@ namespace ToolRegister.Popups
                         else
                         {
                             IsBusy = false;
-                            // A failed HTTP status only alerts. Execution continues to the
-                            // location capture below.
+                            // A failed HTTP status alerts and, as above, keeps the popup open, since
+                            // the number could not be checked.
+                            UserDialogs.Instance.HideLoading();
                             await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, AppResources.Failed, null), true);
+                            return;
                         }
                     }
                     catch (Exception ex)

@@ -450,6 +450,8 @@ namespace ToolRegister.ViewModels
             }
             catch (Exception ex)
             {
+                UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, AppResources.Alert, AppResources.OK);
             }
         }
 
@@ -517,7 +519,7 @@ namespace ToolRegister.ViewModels
             {
                 Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    var count_res = await ApiCall.GetUnreadMessageCount((int)Settings.UserID).ConfigureAwait(false);
+                    var count_res = await ApiCall.GetUnreadMessageCount((int)Settings.UserID);
                     if (count_res.ErrorCode == 0)
                     {
                         Count = count_res.Data;
