@@ -1,7 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using Backend;
+using ToolRegister.Host;
 using ToolRegister.Popups;
 using ToolRegister.Views;
 using Xamarin.Essentials;
@@ -211,6 +213,26 @@ namespace ToolRegister.Tests
 
         // ---- messages ----------------------------------------------------------------------
 
+        /// <summary>From now on: whether the app has changed a bound property of a T view model (shown or opened later) off the main loop.</summary>
+        Func<bool> OffMainLoop<T>() where T : class, INotifyPropertyChanged
+        {
+            var off = false;
+            void Watch(Xamarin.Forms.Element element)
+            {
+                if ((element as Xamarin.Forms.Page)?.BindingContext is T vm)
+                    vm.PropertyChanged += (s, e) => off |= !HeadlessPlatform.Loop.IsMainThread;
+                foreach (var child in ((Xamarin.Forms.IElementController)element).LogicalChildren)
+                    Watch(child);
+            }
+            Phone.App.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "MainPage")
+                    Watch(Phone.App.MainPage);
+            };
+            Watch(Phone.App.MainPage);
+            return () => off;
+        }
+
         [Fact]
         public void InboxListsMessagesAndOpeningOneMarksItRead()
         {
@@ -222,8 +244,10 @@ namespace ToolRegister.Tests
             mail.Latitude = 52.25m;
             mail.Longitude = -1.5m;
             Home(me);
+            var offMainLoop = OffMainLoop<ViewModels.MessagesViewModel>();
             var list = Tap("Messages");
             Shows("item \"" + title + " | ", list);
+            Assert.False(offMainLoop(), "the inbox list was set off the main loop");
             var open = Tap(title);
             Shows("label \"A drill was stolen\"", open);
             Shows("label \"" + other.FullName + "\"", open);
@@ -301,7 +325,9 @@ namespace ToolRegister.Tests
             var stolen = Seed(other, "Makita", 2);
             var lost = Seed(other, "Bosch", 1);
             Home(NewAccount());
+            var offMainLoop = OffMainLoop<ViewModels.DodgyGearViewModel>();
             var screen = Tap("Dodgy Gear");
+            Assert.False(offMainLoop(), "the list was set off the main loop");
             Shows("deviceassetsthumbnail_" + stolen.ImageGuid, screen);
             Shows("deviceassetsthumbnail_" + lost.ImageGuid, screen);
             Shows("label \"Stolen\"", screen);
@@ -355,6 +381,7 @@ namespace ToolRegister.Tests
             var rest = Seed(other, "Makita", 2);
             Home(NewAccount());
             Tap("Dodgy Gear");
+            var offMainLoop = OffMainLoop<ViewModels.DodgyGearViewModel>();
             Tap("Search");
             Tap("tap area");
             Assert.Equal("ZXingScannerPage", CurrentPage.GetType().Name);
@@ -362,6 +389,7 @@ namespace ToolRegister.Tests
             Assert.IsType<DodgyGear>(CurrentPage);
             Shows(match.ImageGuid, found);
             Hides(rest.ImageGuid, found);
+            Assert.False(offMainLoop(), "the scan's results were set off the main loop");
             Tap("tap area");
             var none = Do("scan nothing-like-this");
             Hides("item ", none);

@@ -206,9 +206,8 @@ namespace ToolRegister.ViewModels
                     {
                         await Prism.PrismApplicationBase.Current.MainPage.Navigation.PopModalAsync();
                         SearchTerm = result.Text;
-                        // ConfigureAwait(false) lets the lines after this await continue off the
-                        // UI thread.
-                        var searchImageResult = await ApiCall.GetSearchResult(SearchTerm, 0, true).ConfigureAwait(false);
+                        // The await returns to the UI thread, where the results are bound.
+                        var searchImageResult = await ApiCall.GetSearchResult(SearchTerm, 0, true);
                         if (searchImageResult.ErrorCode == 0)
                         {
                             AwaitResult = searchImageResult.Data.Count > 0 ? AppResources.Pleasewait : AppResources.Noresults;
@@ -337,7 +336,7 @@ namespace ToolRegister.ViewModels
                         // Page 0 with 100 records; LoadMore requests 100 per page starting from
                         // page 1.
                         var model = new LostStolenItemModel { PostCode = "", Keyword = "", PageIndex = PageIndex, RecordPerPage = 100 };
-                        var Lostresult = await ApiCall.GetLostListApi(model).ConfigureAwait(false);
+                        var Lostresult = await ApiCall.GetLostListApi(model);
                         if (Lostresult.ErrorCode == 0)
                         {
                             if (Lostresult.Data.Count > 0)

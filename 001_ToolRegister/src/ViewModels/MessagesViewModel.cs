@@ -291,12 +291,14 @@ namespace ToolRegister.ViewModels
                     if ((await ApiCall.DeleteMessage(inbox.ToString() + InnMailModel.MailID.ToString())).ErrorCode == 0)
                     {
                         // The item is removed locally and its overlays closed only when ErrorCode
-                        // is 0. Otherwise the list is left unchanged.
+                        // is 0. Otherwise the list is left unchanged and the user is told.
                         InboxListData.Remove(InboxListData.FirstOrDefault(m => m.MailID == InnMailModel.MailID));
                         IsContentViewLost = false;
                         IsContentView = false;
                         IsContentViewinBox = false;
                     }
+                    else
+                        Acr.UserDialogs.UserDialogs.Instance.Alert(Resources.AppResources.Somethingwentwrong, Resources.AppResources.Alert, Resources.AppResources.OK);
                 }
                 else
                 {
@@ -306,6 +308,8 @@ namespace ToolRegister.ViewModels
                         IsContentViewOutBox = false;
                         IsContentOutBoxWithOutImage = false;
                     }
+                    else
+                        Acr.UserDialogs.UserDialogs.Instance.Alert(Resources.AppResources.Somethingwentwrong, Resources.AppResources.Alert, Resources.AppResources.OK);
                 }
             }
             catch (Exception ex)
@@ -812,9 +816,8 @@ namespace ToolRegister.ViewModels
                         type = MessageType.INBOX,
                     };
 
-                    // ConfigureAwait(false) means the assignments that follow are not guaranteed
-                    // to run on the main thread.
-                    var InBoxListDataset = await ApiCall.GetInboxOutBoxmessageList(request).ConfigureAwait(false);
+                    // The await returns to the main thread, where the bound list is replaced.
+                    var InBoxListDataset = await ApiCall.GetInboxOutBoxmessageList(request);
 
                     if (InBoxListDataset.ErrorCode == 0)
                     {
