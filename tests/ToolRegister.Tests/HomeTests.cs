@@ -284,16 +284,21 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
-        public void ScrollingSentLoadsTheRestOnce()
+        public void ScrollingInboxAndSentLoadsTheRestOnce()
         {
             var me = NewAccount();
             var other = UserOf(NewAccount());
             for (var i = 1; i <= 25; i++)
+            {
+                MailTo(UserOf(me), other, "Got " + i.ToString("00"), "Body");
                 MailTo(other, UserOf(me), "Note " + i.ToString("00"), "Body");
+            }
             Home(me);
-            Tap("Messages");
+            Assert.Equal(20, Rows(Tap("Messages"), "item \"Got ").Length);
+            var rows = Rows(Do("scroll"), "item \"Got ");
+            Assert.Equal((25, 25), (rows.Length, rows.Distinct().Count()));
             Assert.Equal(20, Rows(Tap("Sent"), "item \"Note ").Length);
-            var rows = Rows(Do("scroll"), "item \"Note ");
+            rows = Rows(Do("scroll"), "item \"Note ");
             Assert.Equal((25, 25), (rows.Length, rows.Distinct().Count()));
         }
 
