@@ -54,7 +54,7 @@ namespace ToolRegister.Tests
             Preferences.Set("UserID", userId);
             Preferences.Set("CountryCode", language);
             Preferences.Set("Country", language == "cy" ? "Welsh" : "English");
-            Preferences.Set("ChangePassWord", "");
+            SecureStorage.Remove("ChangePassWord");
             Phone = new Phone();
             return Phone.Start();
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -25,6 +27,22 @@ namespace ToolRegister.Tests
             var device = Store.Devices.Last(d => d.UserId == user.Id);
             Assert.Equal(Host.Phone.Serial(), device.SerialNo);
             Assert.Equal(device.Id, Preferences.Get("TokenIDx", 0));
+            NotInPreferences(account.Password);
+        }
+
+        [Fact]
+        public void LogInWithoutTheServerSaysSo()
+        {
+            var account = NewAccount();
+            Start();
+            Type("Username", account.UserName);
+            Type("Password", account.Password);
+            string screen;
+            using (ServerDown())
+                screen = Tap("Login");
+            Assert.IsType<MainPage>(CurrentPage);
+            Assert.Contains("-- alert", screen);
+            Assert.DoesNotContain("-- loading", screen);
         }
 
         [Theory]
@@ -66,6 +84,29 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
+        public void OneTimeLoginFallsBackToLoginWhenTheNetworkDrops()
+        {
+            var versions = Store.Seed.AppVersion;
+            var latest = versions.Latest;
+            versions.Latest = "999.0";
+            try
+            {
+                var account = NewAccount();
+                LogIn(account);
+                Start(UserOf(account).Id);
+                string screen;
+                using (ServerDown())
+                    screen = Answer(AppResources.No);
+                Assert.DoesNotContain("! the app failed", screen);
+                Assert.IsType<MainPage>(CurrentPage);
+            }
+            finally
+            {
+                versions.Latest = latest;
+            }
+        }
+
+        [Fact]
         public void OneTimeLoginStopsAtARequiredUpdate()
         {
             var versions = Store.Seed.AppVersion;
@@ -87,11 +128,23 @@ namespace ToolRegister.Tests
             }
         }
 
-        [Fact]
-        public void SignUpCreatesTheAccountAndFillsInTheUserName()
+        [Theory]
+        [InlineData("en-GB")]
+        [InlineData("ar-SA")] // month names that are not English, another calendar
+        public void SignUpCreatesTheAccountAndFillsInTheUserName(string culture)
         {
             var email = $"new{Guid.NewGuid():N}@example.com";
-            var screen = SignUp(email);
+            var before = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            string screen;
+            try
+            {
+                screen = SignUp(email);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
             Assert.Contains("Thank you for registering.", screen);
             var user = Store.Users.Single(u => u.Email == email);
             Assert.Equal(("Ann", "Smith", "05-Jan-1990", 1, 2, "07700900123"), (user.FName, user.LName, user.strDOB, user.CountryId, user.OccupationID.Value, user.MobileNumber));
@@ -156,6 +209,42 @@ namespace ToolRegister.Tests
         }
 
         [Fact]
+        public void ForgottenPasswordIsResetForAnEMailWithAPlus()
+        {
+            var account = NewAccount();
+            var user = UserOf(account);
+            user.Email = $"a+{user.Id % 1000}@x.io";
+            Start();
+            Tap("Forgot username");
+            Type("Username", user.Email);
+            TapButton(AppResources.SendVerificationCode);
+            Assert.IsType<ForgetPasswordVeryficationPage>(CurrentPage);
+            Type("Username", user.Email);
+            Type("Verification code", MailedCode(account.UserName));
+            TapButton(AppResources.RESETPASSWORD);
+            Assert.IsType<CreatePassword>(CurrentPage);
+            SetNewPassword("Brandnew#42");
+            Assert.Equal("Brandnew#42", user.Password);
+        }
+
+        [Fact]
+        public void ForgottenPasswordOpensTheCodePageForAnExistingCode()
+        {
+            Preferences.Set("RemenberMe", false);
+            try
+            {
+                Start();
+                Tap("Forgot username");
+                TapButton(AppResources.Clickheretoenterverificationcode);
+                Assert.IsType<ForgetPasswordVeryficationPage>(CurrentPage);
+            }
+            finally
+            {
+                Preferences.Set("RemenberMe", true);
+            }
+        }
+
+        [Fact]
         public void ForgottenPasswordTellsWhatIsWrong()
         {
             var account = NewAccount();
@@ -197,6 +286,7 @@ namespace ToolRegister.Tests
             Assert.Equal("Brandnew#42", user.Password);
             TapButton("Login");
             Assert.IsType<HomePage>(CurrentPage);
+            NotInPreferences("Brandnew#42");
         }
 
         [Fact]
@@ -210,6 +300,7 @@ namespace ToolRegister.Tests
             var screen = TapButton(AppResources.Save);
             Assert.Contains(AppResources.Yourpasswordhasbeenchangedsuccessfully, screen);
             Assert.Equal("Brandnew#42", UserOf(account).Password);
+            NotInPreferences("Brandnew#42");
             screen = Answer("OK");
             Assert.IsType<MainPage>(CurrentPage);
             Assert.Contains($"entry (Username) \"{account.UserName}\"", screen);
@@ -305,6 +396,10 @@ namespace ToolRegister.Tests
         }
 
         // ---- helpers for this area ----
+
+        // Preferences are plain text on the phone: no password may be kept there.
+        static void NotInPreferences(string password) =>
+            Assert.DoesNotContain(password, File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("APP_DATA"), "preferences.json")));
 
         // The code the backend mailed for the user's last password reset.
         static string MailedCode(string userName)

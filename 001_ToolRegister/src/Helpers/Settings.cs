@@ -6,6 +6,7 @@ namespace ToolRegister.Helpers
     /// The signed-in user's values, each kept in Preferences under the property's own name, so
     /// code that reads Preferences "UserID" and Settings.UserID sees the same value. UserName is
     /// the exception: "UserName" is the login page's remembered name, which outlives sign-out.
+    /// Password is kept in SecureStorage, as Preferences are plain text; an empty value removes it.
     /// </summary>
     public static class Settings
     {
@@ -23,8 +24,14 @@ namespace ToolRegister.Helpers
 
         public static string Password
         {
-            get => Preferences.Get(nameof(Password), string.Empty);
-            set => Preferences.Set(nameof(Password), value);
+            get => SecureStorage.GetAsync(nameof(Password)).GetAwaiter().GetResult() ?? string.Empty;
+            set
+            {
+                if (string.IsNullOrEmpty(value))
+                    SecureStorage.Remove(nameof(Password));
+                else
+                    SecureStorage.SetAsync(nameof(Password), value).GetAwaiter().GetResult();
+            }
         }
 
         public static int UserID

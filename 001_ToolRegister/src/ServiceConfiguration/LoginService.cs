@@ -62,10 +62,17 @@ namespace ToolRegister.ServiceConfiguration
                     }
                             
                 }                 
+                else
+                {
+                    userLoginDetail.ErrorCode = 1;
+                    userLoginDetail.ErrorMessage = response.ReasonPhrase;
+                }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                userLoginDetail.ErrorCode = 1;
+                userLoginDetail.ErrorMessage = ex.Message;
             }
             return userLoginDetail;
         }

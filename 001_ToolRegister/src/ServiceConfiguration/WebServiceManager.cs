@@ -140,9 +140,9 @@ namespace ToolRegister.ServiceConfiguration
 
         public async Task<WebServiceResult<bool>> Forgotpassword(string UserName)
         {
-            // The user name is concatenated without URL encoding, so a name containing "&", "#" or
-            // spaces would change the query string. The platform tag is the enum name as text.
-            var result = await webService.PostAsync<bool>(ForgotpasswordApiUrl + UserName + "&PlatForm=" + Helpers.Common.AppNames.ToolRegister.ToString());
+            // The user name is URL-encoded, so a name containing "&", "#", "+" or spaces reaches the
+            // server as typed. The platform tag is the enum name as text.
+            var result = await webService.PostAsync<bool>(ForgotpasswordApiUrl + Uri.EscapeDataString(UserName) + "&PlatForm=" + Helpers.Common.AppNames.ToolRegister.ToString());
             return result;
         }
 
@@ -169,9 +169,9 @@ namespace ToolRegister.ServiceConfiguration
 
         public async Task<WebServiceResult<string>> ForgotpasswordTokenApi(string UserName, string ToolUserToken)
         {
-            // Both the user name and the token go into the query string unencoded; a token
-            // containing "+" or "&" would reach the server altered or split.
-            var result = await webService.PostAsync<string>(ForgotpasswordTokenUrl + UserName + "&ToolUserToken=" + ToolUserToken);
+            // Both the user name and the token are URL-encoded, so a "+" or "&" in them reaches the
+            // server unaltered.
+            var result = await webService.PostAsync<string>(ForgotpasswordTokenUrl + Uri.EscapeDataString(UserName) + "&ToolUserToken=" + Uri.EscapeDataString(ToolUserToken));
             return result;
         }
 

@@ -454,7 +454,7 @@ namespace ToolRegister.ViewModels
                             if (json.IsSuccess == true)
                             {
                                 Preferences.Set("ChangeUserName", Preferences.Get("UserName", ""));
-                                Preferences.Set("ChangePassWord", Password);
+                                await SecureStorage.SetAsync("ChangePassWord", Password);
                                 await UserDialogs.Instance.AlertAsync(AppResources.Yourpasswordhasbeenchangedsuccessfully, AppResources.Success, AppResources.OK);
                                 await PageNavigation.NavigateAsync("/MainPage");
                             }

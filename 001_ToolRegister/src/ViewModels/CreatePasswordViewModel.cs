@@ -341,7 +341,7 @@ namespace ToolRegister.ViewModels
         {
             try
             {
-                if (ValidationText == AppResources.Weak)
+                if (string.IsNullOrWhiteSpace(Password) || ValidationText == AppResources.Weak)
                 {
                     IsValidationVisible = true;
                     ErrorText = AppResources.YourPasswordIsWeakPleaseEnterStrongPassword;
@@ -364,7 +364,7 @@ namespace ToolRegister.ViewModels
                         if (result.ErrorCode == 0)
                         {
                             Preferences.Set("ChangeUserName", UserName);
-                            Preferences.Set("ChangePassWord", Password);
+                            await SecureStorage.SetAsync("ChangePassWord", Password);
                             await PageNavigation.NavigateAsync("/MainPage");
                         }
                         else
@@ -379,7 +379,7 @@ namespace ToolRegister.ViewModels
                         if (json.ErrorCode == 0)
                         {
                             Preferences.Set("ChangeUserName", UserName);
-                            Preferences.Set("ChangePassWord", Password);
+                            await SecureStorage.SetAsync("ChangePassWord", Password);
                             await PageNavigation.NavigateAsync("/MainPage");
                         }
                         else

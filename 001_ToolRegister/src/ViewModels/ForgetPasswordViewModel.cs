@@ -88,7 +88,7 @@ namespace ToolRegister.ViewModels
                     {     var navigationParams = new NavigationParameters { };
                         // An entry containing "@" is not passed on, so the verification page
                         // starts with an empty username field.
-                        if (!UserName.Contains("@"))
+                        if (UserName != null && !UserName.Contains("@"))
                         {
                             navigationParams.Add("Username", UserName );
                         }

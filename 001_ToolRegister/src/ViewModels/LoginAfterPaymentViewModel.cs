@@ -25,7 +25,7 @@ namespace ToolRegister.ViewModels
             loginService = new LoginService();
             if (RemenberMePass)
             {
-                _PassWord = Preferences.Get("PassWord", "");
+                _PassWord = SecureStorage.GetAsync("PassWord").GetAwaiter().GetResult();
             }
         }
         string _UserName;
@@ -45,7 +45,10 @@ namespace ToolRegister.ViewModels
             set
             {
                 Preferences.Set("RemenberMePass", value);
-                Preferences.Set("PassWord", _PassWord);
+                if (string.IsNullOrEmpty(_PassWord))
+                    SecureStorage.Remove("PassWord");
+                else
+                    SecureStorage.SetAsync("PassWord", _PassWord);
                 RaisePropertyChanged("RemenberMePass");
             }
         }
@@ -69,7 +72,7 @@ namespace ToolRegister.ViewModels
                          if ( string.IsNullOrEmpty(UserName) || string.IsNullOrEmpty(PassWord))
                          { UserDialogs.Instance.HideLoading(); await UserDialogs.Instance.AlertAsync(AppResources.Passwordismandator, AppResources.Alert, AppResources.OK); return; }
 
-                         Preferences.Set("PassWord", _PassWord);
+                         await SecureStorage.SetAsync("PassWord", _PassWord);
                          AccountModelReq accountModel = new AccountModelReq()
                          {
                              AppName = Helpers.Common.AppNames.ToolRegister,
@@ -127,6 +130,8 @@ namespace ToolRegister.ViewModels
                      }
                      catch (Exception ex)
                      {
+                         UserDialogs.Instance.HideLoading();
+                         await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, AppResources.Alert, AppResources.OK);
                          return;
                      }
                  }

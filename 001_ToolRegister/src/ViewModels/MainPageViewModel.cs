@@ -120,11 +120,12 @@ namespace ToolRegister.ViewModels
             }
             // A pending change-password handoff overrides the remembered user name. It is cleared
             // right after being read, so it applies to one launch only.
-            if(!string.IsNullOrEmpty(Preferences.Get("ChangePassWord", "")))
+            string changedPassword = SecureStorage.GetAsync("ChangePassWord").GetAwaiter().GetResult();
+            if(!string.IsNullOrEmpty(changedPassword))
             {
                 _UserName = Preferences.Get("ChangeUserName", "");
-                _PassWord = Preferences.Get("ChangePassWord", "");
-                Preferences.Set("ChangePassWord", "");
+                _PassWord = changedPassword;
+                SecureStorage.Remove("ChangePassWord");
             }
             LoadStoredPassword(rememberMe);
         }
@@ -316,6 +317,8 @@ namespace ToolRegister.ViewModels
             }
             catch (Exception)
             {
+                UserDialogs.Instance.HideLoading();
+                await UserDialogs.Instance.AlertAsync(AppResources.Somethingwentwrong, AppResources.Alert, AppResources.OK);
             } finally
             {
                 UserDialogs.Instance.HideLoading();

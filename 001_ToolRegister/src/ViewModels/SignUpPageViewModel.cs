@@ -554,9 +554,9 @@ namespace ToolRegister.ViewModels
         {
             try
             {
-                // Convert.ToDateTime uses the current culture. A null DOB converts to
-                // DateTime.MinValue, which passes this check.
-                if (Convert.ToDateTime(DOB) < DateTime.Now.Date)
+                // DOB holds English month names, so it is parsed with the invariant culture. A null
+                // DOB converts to DateTime.MinValue, which passes this check.
+                if (Convert.ToDateTime(DOB, System.Globalization.CultureInfo.InvariantCulture) < DateTime.Now.Date)
                 {
                     return true;
                 }

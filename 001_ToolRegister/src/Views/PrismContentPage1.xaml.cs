@@ -71,8 +71,8 @@ namespace ToolRegister.Views
                             birthdate.MaxLength = 13;
                             // The month number is cast to the Month enum, so the text holds the
                             // enum member's name, e.g. "05031990" becomes "05-" + (Month)3 +
-                            // "-1990"; the result must still parse with Convert.ToDateTime under
-                            // the current culture.
+                            // "-1990"; these English names are parsed with the invariant culture,
+                            // whatever the phone's culture.
                             var date = day + "-" + ((Month)Convert.ToInt32(month)) + "-" + year;
                             if (ValidateDate(date))
                             {
@@ -127,7 +127,7 @@ namespace ToolRegister.Views
         {
             try
             {
-                Convert.ToDateTime(date);
+                Convert.ToDateTime(date, CultureInfo.InvariantCulture);
                 return true;
             }
             catch (Exception e)
@@ -142,7 +142,7 @@ namespace ToolRegister.Views
         {
             try
             {
-                DateTime currentDate = Convert.ToDateTime(date);
+                DateTime currentDate = Convert.ToDateTime(date, CultureInfo.InvariantCulture);
                 // Only the date parts are compared, so the time of day never affects the result.
                 if(currentDate.Date < DateTime.Now.Date)
                 {
