@@ -48,7 +48,9 @@ namespace ToolRegister.Popups
             }
             catch (Exception ex)
             {
-                // A null result tells the caller that no location was obtained.
+                // A null result tells the caller that no location was obtained; the overlay goes
+                // so the buttons can be pressed again.
+                box.IsVisible = false;
                 return null;
             }
         }
