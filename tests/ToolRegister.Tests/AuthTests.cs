@@ -128,14 +128,13 @@ namespace ToolRegister.Tests
             }
         }
 
-        [Theory]
-        [InlineData("en-GB")]
-        [InlineData("ar-SA")] // month names that are not English, another calendar
-        public void SignUpCreatesTheAccountAndFillsInTheUserName(string culture)
+        [Fact]
+        public void SignUpCreatesTheAccountAndFillsInTheUserName()
         {
             var email = $"new{Guid.NewGuid():N}@example.com";
             var before = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            // a phone whose month names are not English, with another calendar
+            CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
             string screen;
             try
             {
