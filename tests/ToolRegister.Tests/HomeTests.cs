@@ -156,27 +156,24 @@ namespace ToolRegister.Tests
             Assert.Equal((51.5m, -0.1m), ((decimal)Field(report, "Latitude"), (decimal)Field(report, "Longitude")));
             Assert.NotNull(Field(report, "Image"));
             // the next report, saved without the check, carries none of this vehicle's answers
-            Answer("OK");
-            Do("photo " + Picture("car"));
-            Tap("Suspicious vehicle");
-            Tap("Continue");
-            Tap("check box");
-            Tap("Continue");
-            Type("registration", "ab12cde");
-            Tap("Continue");
+            void NextReport(string plate)
+            {
+                Answer("OK");
+                Do("photo " + Picture("car"));
+                Tap("Suspicious vehicle");
+                Tap("Continue");
+                Tap("check box");
+                Tap("Continue");
+                Type("registration", plate);
+                Tap("Continue");
+            }
+            NextReport("ab12cde");
             Tap("Save");
             Tap("Confirm");
             report = VehicleReports(user).Last();
             Assert.Equal(("AB12CDE", false, false), ((string)Field(report, "Registration"), (bool)Field(report, "Stolen"), (bool)Field(report, "TaxExpired")));
             // the check can't reach the licensing authority: the user is told, the loading goes
-            Answer("OK");
-            Do("photo " + Picture("car"));
-            Tap("Suspicious vehicle");
-            Tap("Continue");
-            Tap("check box");
-            Tap("Continue");
-            Type("registration", "xy19zzz");
-            Tap("Continue");
+            NextReport("xy19zzz");
             Environment.SetEnvironmentVariable("VEHICLE_DATA_URL", "http://127.0.0.1:1/");
             try
             {
